@@ -42,7 +42,7 @@ public class PurchaseBitsButton : MonoBehaviour
 		{
 			Debug.Log("response type: " + response.type);
 			
-			if (response.type == PaymentResponse.Type.Success) // if IAP is successful
+			if (response.type == PaymentResponse.Type.SUCCESSFUL) // if IAP is successful
 			{
 				Debug.Log("Sending verification");
 				// The message box shows while messageBoxContents is not empty;
