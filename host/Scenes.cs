@@ -2,14 +2,15 @@ using UnityEngine;
 
 namespace Host
 {
-	// Builds the scenes and prefabs that the engine would load from the project's scene files.
+	// Registers the builders of the scenes the engine would load from the project's scene files, at
+	// the indices of Constants.
 	public static class Scenes
 	{
-		public const int OnlineMenu = 1;
+		public const int OnlineMenu = Constants.OnlineMenu;
 
 		public static void Register()
 		{
-			Engine.RegisterScene(0, () => { });
+			Engine.RegisterScene(Constants.MenuScene, MenuScene.Build);
 		}
 	}
 }

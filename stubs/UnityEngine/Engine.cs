@@ -112,6 +112,14 @@ namespace UnityEngine
             Logged?.Invoke(message, type);
         }
 
+        // Sends a message to every script of every active object.
+        internal static void Broadcast(string message, params object[] args)
+        {
+            foreach (GameObject go in scene.ToArray())
+                if (go.Live)
+                    foreach (Component c in go.components.ToArray()) Send(c, message, args);
+        }
+
         static bool Runs(Component c) { return c.owner.Live && c.SelfEnabled && !c.destroyed; }
 
         static void ForEachRunning(string message)
@@ -175,10 +183,8 @@ namespace UnityEngine
         internal static void AwakeHierarchy(GameObject root)
         {
             if (root.isAsset) return;
-            Register(root);
             var all = new List<GameObject>();
             Collect(root, all);
-            foreach (GameObject go in all) if (go != root) Register(go);
             foreach (GameObject go in all)
                 foreach (Component c in go.components.ToArray()) Awaken(c);
         }

@@ -155,7 +155,7 @@ namespace UnityEngine
             {
                 peerType = NetworkPeerType.Disconnected;
                 Debug.Log("Failed to connect: " + NetworkConnectionError.ConnectionFailed);
-                Broadcast("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
+                Engine.Broadcast("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
             });
             return NetworkConnectionError.NoError;
         }
@@ -164,19 +164,12 @@ namespace UnityEngine
         {
             if (peerType == NetworkPeerType.Disconnected) return;
             peerType = NetworkPeerType.Disconnected;
-            Broadcast("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
+            Engine.Broadcast("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
         }
 
         public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification) { }
         public static void RemoveRPCs(NetworkPlayer playerToRemove) { }
         public static void RemoveRPCsInGroup(int group) { }
-
-        static void Broadcast(string message, object arg)
-        {
-            foreach (GameObject go in Engine.SceneObjects().ToArray())
-                if (go.Live)
-                    foreach (Component c in go.components.ToArray()) Engine.Send(c, message, arg);
-        }
 
         internal static void Reset()
         {

@@ -34,7 +34,12 @@ namespace UnityEngine
         }
 
         public static void RegisterLogCallback(LogCallback handler) { callback = handler; }
-        public static void Quit() { quitRequested = true; }
+        public static void Quit()
+        {
+            if (quitRequested) return;
+            quitRequested = true;
+            Engine.Broadcast("OnApplicationQuit");
+        }
         public static void LoadLevel(int index) { isLoadingLevel = true; Engine.LoadLevel(index); }
 
         internal static void Report(string condition, string stackTrace, LogType type)

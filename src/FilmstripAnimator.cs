@@ -1,0 +1,5 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class FilmstripAnimator : MonoBehaviour { public Material targetMaterial; }

@@ -1,0 +1,128 @@
+using UnityEngine;
+
+/// <summary>
+/// The mode the player chose (challenge, survival, quick play) with its players' settings. One
+/// mode exists at a time: BuildGameMode replaces the current one. The screens and the loader ask
+/// it how to set up bike selection, arena selection and each round.
+/// </summary>
+public class GameMode : AySingleton<GameMode>
+{
+	public enum Name
+	{
+		CHALLENGE,
+		SURVIVAL,
+		QUICK_PLAY,
+		TUTORIAL
+	}
+
+	public class Settings
+	{
+		public int numOfLocalPlayers = 1;
+
+		public bool isOnline
+		{
+			get { return OnlineHelper.instance != null && OnlineHelper.instance.IsOnlineGame(); }
+		}
+
+		public bool isTwoPlayer
+		{
+			get { return numOfLocalPlayers == 2; }
+		}
+	}
+
+	public class PlayerSettings
+	{
+		// A key of GameModerator.colorMap.
+		public string color = "Pink";
+		// 1 to 3.
+		public int jumpSpeed = 2;
+
+		/// <summary>
+		/// One slot to start with, and one more for each bike bought.
+		/// </summary>
+		public int NumOfPowerupSlots()
+		{
+			return AySingleton<LSApplication>.instance.purchases.CalculateNumberOfPowerupSlots();
+		}
+	}
+
+	public Settings settings = new Settings();
+	public PlayerSettings firstPlayer = new PlayerSettings();
+	public PlayerSettings secondPlayer = new PlayerSettings() { color = "Blue" };
+
+	protected Name modeName;
+
+	/// <summary>
+	/// Destroys the current mode and makes the new one at once, so callers can use it in the same
+	/// frame. The players' settings carry over.
+	/// </summary>
+	public static GameMode BuildGameMode(GameMode.Name name)
+	{
+		GameMode old = instance;
+		AySingleton<GameMode>.DestroyInstance();
+
+		GameObject modeObject = new GameObject("GameMode");
+		GameMode mode;
+		if (name == Name.CHALLENGE || name == Name.TUTORIAL)
+		{
+			mode = modeObject.AddComponent<ChallengeGameMode>();
+		}
+		else
+		{
+			mode = modeObject.AddComponent<TelvetroGameMode>();
+		}
+		mode.modeName = name;
+		if (old != null)
+		{
+			mode.settings = old.settings;
+			mode.firstPlayer = old.firstPlayer;
+			mode.secondPlayer = old.secondPlayer;
+		}
+		mode.OnBuilt();
+		return mode;
+	}
+
+	protected virtual void OnBuilt()
+	{
+	}
+
+	public virtual GameMode.Name GetGameModeName()
+	{
+		return modeName;
+	}
+
+	public virtual BikeSelectionPhase.Settings BuildBikeSelectionSettings()
+	{
+		return new BikeSelectionPhase.Settings();
+	}
+
+	public virtual ArenaSelectionScreen.Settings BuildArenaSettings()
+	{
+		return new ArenaSelectionScreen.Settings();
+	}
+
+	public virtual Loader.Settings BuildLoaderSettings()
+	{
+		return new Loader.Settings();
+	}
+
+	/// <summary>
+	/// Any powerup but None, at random.
+	/// </summary>
+	public virtual PowerupType CalculateNextPowerupType()
+	{
+		return (PowerupType)Random.Range(0, (int)PowerupType.None);
+	}
+
+	/// <summary>
+	/// Seconds a new wall segment stands.
+	/// </summary>
+	public virtual float CalculateWallLifeSpan(BikeScript bike)
+	{
+		return 10f;
+	}
+
+	public virtual void SetArenaIndex(int index)
+	{
+	}
+}

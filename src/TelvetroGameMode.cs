@@ -1,0 +1,142 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// A campaign mode: its level progression is built once, and each round is played by the rules
+/// that fit it: the bonus round after it was earned, the tutorial on the tutorial level, normal
+/// rules otherwise. Survival plays the survival progression, quick play the single level of the
+/// base progression.
+/// </summary>
+public class TelvetroGameMode : GameMode
+{
+	public enum GameRulesType
+	{
+		NORMAL,
+		BONUS,
+		TUTORIAL,
+		CHALLENGE
+	}
+
+	public interface GameRules
+	{
+		bool IsGameOver(GameModerator mod);
+		void OnGameOver(bool playerWon, BikeScript winningBike, out bool doPowerupsCarryOver, out bool bonusRoundEarned);
+		Loader.Settings BuildLoaderSettings();
+		TelvetroGameMode.GameRulesType GetRulesType();
+	}
+
+	/// <summary>
+	/// The single level of the base progression: one round, won or lost.
+	/// </summary>
+	class SingleLevelProgression : LevelProgression
+	{
+		public override Outcome CalculateOutcome(bool playerWon)
+		{
+			return playerWon ? Outcome.GAME_WON : Outcome.GAME_LOST;
+		}
+
+		public override void ProcessOutcome(bool playerWon, Outcome roundOutcome)
+		{
+		}
+	}
+
+	public LevelProgression progression;
+	// Set by the rules at the end of a round (passed as their out argument) and read when the next
+	// round's rules are chosen.
+	public bool bonusRoundNext;
+
+	NormalGameRules normalRules;
+	BonusGameRules bonusRules;
+
+	protected override void OnBuilt()
+	{
+		progression = BuildLevelProgression();
+	}
+
+	protected virtual LevelProgression BuildLevelProgression()
+	{
+		if (modeName == Name.SURVIVAL)
+		{
+			return new SurvivalLevelProgression();
+		}
+		return new SingleLevelProgression();
+	}
+
+	public TelvetroGameMode.GameRules GetCurrentRules()
+	{
+		if (bonusRoundNext)
+		{
+			if (bonusRules == null)
+			{
+				bonusRules = new BonusGameRules(progression);
+			}
+			return bonusRules;
+		}
+		if (progression is ChallengeLevelProgression && progression.GetCurrentLevel().name == "tutorial")
+		{
+			return AySingleton<TutorialGameRules>.instance;
+		}
+		if (normalRules == null)
+		{
+			normalRules = new NormalGameRules(progression);
+		}
+		return normalRules;
+	}
+
+	/// <summary>
+	/// Called by the loader as a round starts; the tutorial walks its steps from that round on.
+	/// </summary>
+	public override Loader.Settings BuildLoaderSettings()
+	{
+		TelvetroGameMode.GameRules rules = GetCurrentRules();
+		if (rules is TutorialGameRules)
+		{
+			AySingleton<TutorialGameRules>.instance.Activate();
+		}
+		return rules.BuildLoaderSettings();
+	}
+
+	/// <summary>
+	/// One option per level; the arena index is the level index.
+	/// </summary>
+	public override ArenaSelectionScreen.Settings BuildArenaSettings()
+	{
+		ArenaSelectionScreen.Settings settings = base.BuildArenaSettings();
+		for (int i = 0; i < progression.NumOfLevels(); i++)
+		{
+			settings.arenas.Add(new ArenaSelectionScreen.ArenaOption(i, progression.GetLevel(i + 1)));
+		}
+		return settings;
+	}
+
+	public override void SetArenaIndex(int index)
+	{
+		progression.SetCurrentLevel(index + 1);
+	}
+
+	/// <summary>
+	/// Hands the loadout chosen on the powerup screen to the progression, which fills the player's
+	/// slots from it at the start of each round.
+	/// </summary>
+	public void EquipPowerupsFromPurchasables()
+	{
+		Purchasables purchases = AySingleton<LSApplication>.instance.purchases;
+		List<PowerupType> loadout = new List<PowerupType>();
+		for (int i = 0; i < Purchasables.numOfPowerupSlots; i++)
+		{
+			PowerupType type = purchases.UtilizeSlot(i);
+			if (type != PowerupType.None)
+			{
+				loadout.Add(type);
+			}
+		}
+
+		// Pushed last to first, so the stack hands out the first slot first.
+		Stack<PowerupType> equipped = new Stack<PowerupType>();
+		for (int i = loadout.Count - 1; i >= 0; i--)
+		{
+			equipped.Push(loadout[i]);
+		}
+		progression.powerups.OnNewLevel(equipped);
+	}
+}
