@@ -42,10 +42,31 @@ namespace Host
 			Engine.Run(0.5f);
 		}
 
+		// The current panel (and results panel), the texts a player can see, the bits balance.
 		public static string Show()
 		{
 			var text = new StringBuilder();
+			var master = Object.FindObjectOfType(typeof(MasterPanelManager)) as MasterPanelManager;
+			MasterPanelManager.Panel panel = master == null ? MasterPanelManager.Panel.NONE : master.GetPanel();
+			text.Append("panel: " + panel);
+			var results = Object.FindObjectOfType(typeof(ResultsScreenPanelManager)) as ResultsScreenPanelManager;
+			if (panel == MasterPanelManager.Panel.GAME && results != null && results.GetPanel() != ResultsScreenPanelManager.Panel.NONE)
+				text.Append(" / " + results.GetPanel());
+			text.AppendLine();
+			var texts = Object.FindObjectsOfType(typeof(SpriteText)).Cast<SpriteText>().Where(Visible).Select(t => t.Text.Replace("\n", " "));
+			text.AppendLine("texts: " + string.Join(" | ", texts));
+			LSApplication app = AySingleton<LSApplication>.instance;
+			if (app != null) text.Append("bits: " + app.purchases.bits.val);
 			return text.ToString();
+		}
+
+		// Shown: a non-empty text with its renderer on, on an active object whose parents are active and not scaled to nothing.
+		static bool Visible(SpriteText t)
+		{
+			if (string.IsNullOrEmpty(t.Text) || t.renderer == null || !t.renderer.enabled) return false;
+			for (Transform p = t.transform; p != null; p = p.parent)
+				if (!p.gameObject.active || p.localScale.x == 0 || p.localScale.y == 0) return false;
+			return true;
 		}
 	}
 }

@@ -16,6 +16,7 @@ namespace Host
 				if (line.Trim() == "quit") break;
 				Commands.Run(line);
 			}
+			Application.Quit();
 			return 0;
 		}
 	}

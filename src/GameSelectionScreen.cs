@@ -18,6 +18,7 @@ public class GameSelectionScreen : MonoBehaviour {
 		nextPanel = MasterPanelManager.Panel.BIKE_SELECTION;
 		
 		challengeButton.SetInputDelegate(OnChallengeInput);
+		survivalButton.SetInputDelegate(OnSurvivalInput);
 		quickPlayButton.SetInputDelegate(OnQuickPlayInput);
 		backButton.SetInputDelegate(OnBackButton);
 		

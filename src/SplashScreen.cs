@@ -45,7 +45,7 @@ public class SplashScreen : MonoBehaviour {
 		switch (load)
 		{
 		case LoadThings.playScene:
-			AySingleton<LSApplication>.instance.PushGUIPanel(MasterPanelManager.Panel.BIKE_SELECTION);
+			AySingleton<LSApplication>.instance.PushGUIPanel(MasterPanelManager.Panel.GAME_SELECTION);
 			break;
 		case LoadThings.storeScene:
 			AySingleton<LSApplication>.instance.PushGUIPanel(MasterPanelManager.Panel.STORE_SELECTION);

@@ -41,9 +41,13 @@ public class SurvivalLevelProgression : LevelProgression
     }
 
     // rounds
+    // Round n brings n AI bikes; later levels bring harder and faster AIs.
     Round BuildSurvivalRound(int roundNumber, Round.LevelMode level)
     {
-        Round result = null;
+        int index = (int)level;
+        AIPlayer.DifficultySetting difficulty = index < 3 ? AIPlayer.DifficultySetting.EASY
+            : index < 6 ? AIPlayer.DifficultySetting.MEDIUM : AIPlayer.DifficultySetting.HARD;
+        Round result = new Round(roundNumber, difficulty, 0.47f + 0.05f * index);
 
         return result;
     }
@@ -162,7 +166,35 @@ public class SurvivalLevelProgression : LevelProgression
 	{
 		panelManager = GameModerator.GetInstance().panelManager;
         ChallengeWinScreen.HUDSettings settings = new ChallengeWinScreen.HUDSettings();
-        // dummy for now. made it here in case we need to add more stats in future
+        bool gameOver = theOutcome == Outcome.GAME_LOST || theOutcome == Outcome.GAME_WON;
+
+        settings.topGraphicButton.active = true;
+        settings.topGraphicButton.message = tournamentScore.ToString();
+        settings.middleButton.active = true;
+        settings.middleButton.message = ((int)totalScoreTime).ToString();
+        settings.livesText.active = true;
+        settings.livesText.message = playerLifes.ToString() + " OF 2";
+
+        settings.leftButton.active = true;
+        settings.leftButton.message = "main menu";
+        settings.leftButton.callback = GotoMenu;
+        // A finished game has no next round.
+        settings.rightButton.active = !gameOver;
+        settings.rightButton.message = "next round";
+        settings.rightButton.callback = NextRound;
+
+        LevelWinScreen.Settings screenSettings = new LevelWinScreen.Settings();
+        switch (theOutcome) {
+            case Outcome.ROUND_WON: screenSettings.title = "Round\nwon"; break;
+            case Outcome.ROUND_LOST: screenSettings.title = "Round\nlost"; break;
+            case Outcome.LEVEL_WON: screenSettings.title = "Level\ncomplete"; break;
+            case Outcome.GAME_WON: screenSettings.title = "Congratulations\nyou won"; break;
+            default: screenSettings.title = "GAME\nOVER"; break;
+        }
+
+        LevelWinScreen levelWinScreen = panelManager.GetPanelScript<LevelWinScreen>(ResultsScreenPanelManager.Panel.SURVIVAL_LEVELWIN_SCREEN);
+        levelWinScreen.ActivateScreen(settings, screenSettings);
+        panelManager.SetPanel(ResultsScreenPanelManager.Panel.SURVIVAL_LEVELWIN_SCREEN);
     }
 
     void NextRound()

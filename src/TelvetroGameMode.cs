@@ -26,7 +26,7 @@ public class TelvetroGameMode : GameMode
 	}
 
 	/// <summary>
-	/// The single level of the base progression: one round, won or lost.
+	/// The single level of the base progression: one round, won or lost, then back to the menu.
 	/// </summary>
 	class SingleLevelProgression : LevelProgression
 	{
@@ -37,6 +37,23 @@ public class TelvetroGameMode : GameMode
 
 		public override void ProcessOutcome(bool playerWon, Outcome roundOutcome)
 		{
+		}
+
+		public override void ProcessHudSettings(Outcome theOutcome)
+		{
+			ResultsScreenPanelManager panelManager = GameModerator.GetInstance().panelManager;
+			bool won = theOutcome == Outcome.GAME_WON;
+			ResultsScreenPanelManager.Panel panel = won ? ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN : ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN;
+
+			RoundScreen.Settings settings = new RoundScreen.Settings();
+			settings.mainTitleText = won ? "You\nwin" : "Digital\nDestruction";
+			settings.livesText = string.Empty;
+			settings.middleButton.active = true;
+			settings.middleButton.message = "Main Menu";
+			settings.middleButton.callback = GameModerator.GetInstance().LoadMenu;
+
+			panelManager.GetPanelScript<RoundScreen>(panel).ActivateScreen(settings);
+			panelManager.SetPanel(panel);
 		}
 	}
 

@@ -24,8 +24,8 @@ namespace BelvaviaUnityClient {
 		/// <summary>
 		/// POSTs the parameters as a form, in the background, and calls back on the main thread (via Engine.Post)
 		/// with the raw reply and its parsed object, never null. A transport failure first raises Processor.OnRequestError,
-		/// then calls back with {"error":{"message":...}}. The environment variable BACKEND_URL, when set, replaces the
-		/// scheme, host and port of the request address.
+		/// then calls back with {"error":{"message":...}}. The setting BACKEND_URL replaces the scheme, host and port
+		/// of the request address.
 		/// </summary>
 		public static void SendRequest(Request request, Callback callback) {
 			if (request == null) throw new ArgumentNullException(nameof(request));
@@ -78,10 +78,11 @@ namespace BelvaviaUnityClient {
 			}
 		}
 
-		/// <summary>The request address, with scheme/host/port taken from BACKEND_URL when that is set.</summary>
+		/// <summary>The request address, with scheme/host/port taken from BACKEND_URL (default: the server stand-in on
+		/// this machine, http://127.0.0.1:8099), so no request leaves the machine.</summary>
 		static Uri ResolveUrl(string url) {
 			string backend = Environment.GetEnvironmentVariable("BACKEND_URL");
-			if (string.IsNullOrEmpty(backend)) return new Uri(url, UriKind.Absolute);
+			if (string.IsNullOrEmpty(backend)) backend = "http://127.0.0.1:8099";
 			var baseUri = new Uri(backend, UriKind.Absolute);
 			if (!Uri.TryCreate(url, UriKind.Absolute, out Uri original))
 				return new Uri(baseUri, url);   // relative address: resolved against the backend

@@ -9,10 +9,11 @@ namespace UnityEngine
 
     public enum AudioRolloffMode { Logarithmic, Linear, Custom }
 
-    // Play() with a clip set makes isPlaying true until Stop(); playback never ends by itself.
+    // Play() with a clip set makes isPlaying true until Stop(); a clip that does not loop ends after a second of game time.
     public class AudioSource : Behaviour
     {
         [NonSerialized] bool playing;
+        [NonSerialized] float endsAt;
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
@@ -22,9 +23,9 @@ namespace UnityEngine
         public bool playOnAwake { get; set; } = true;
         public AudioRolloffMode rolloffMode { get; set; } = AudioRolloffMode.Logarithmic;
         public bool bypassEffects { get; set; }
-        public bool isPlaying { get { return playing; } }
+        public bool isPlaying { get { return playing && (loop || Time.time < endsAt); } }
 
-        public void Play() { playing = !ReferenceEquals(clip, null); }
+        public void Play() { playing = !ReferenceEquals(clip, null); endsAt = Time.time + 1f; }
         public void Play(ulong delay) { Play(); }
         public void PlayOneShot(AudioClip clip) { }
         public void Stop() { playing = false; }

@@ -300,6 +300,7 @@ namespace UnityEngine
             Application.isLoadingLevel = false;
             if (sceneBuilders.TryGetValue(index, out Action build)) BuildScene(build);
             else Debug.LogError("Scene " + index + " couldn't be loaded: no builder registered");
+            ProcessDestroys();
             foreach (GameObject go in scene.ToArray())
                 foreach (Component c in go.components.ToArray())
                     if (c.awoken && Runs(c)) Send(c, "OnLevelWasLoaded", index);
