@@ -17,6 +17,7 @@ namespace Host
 	//                             GameOverExtraLifeButton (one more try, 250 bits)
 	//   [Panel] TutorialLost      TutorialLostLeftButton (main menu), TutorialLostRightButton (retry)
 	//
+	// The tutorial message box is the one object outside the panel (see Hud).
 	// The results panels are made before their ResultsScreenPanelManager object, so their scripts (LevelWinScreen,
 	// LSButton) start in the scene's first frame, while everything is still shown, before the manager hides them.
 	public static class GameHud
@@ -183,7 +184,9 @@ namespace Host
 			hud.powerupIndicator.powerUpName = Faded("PowerupNameText", indicator.transform, "");
 			hud.powerupIndicator.powerupCountdown = Text("PowerupCountdownText", indicator.transform);
 
-			SpriteText box = Text("TutorialMessageBox", t);
+			// Outside the panels, on the UI root: TutorialGameRules finds it with FindObjectOfType when a scene starts,
+			// while the GAME panel is still hidden. It hides its own text until a tutorial step shows one.
+			SpriteText box = Text("TutorialMessageBox", parent.root);
 			hud.tutorialBox = box.gameObject.AddComponent<TutorialMessageBox>();
 			hud.tutorialBox.msgBox = box;
 
@@ -196,6 +199,8 @@ namespace Host
 			RoundHUD roundHud = round.AddComponent<RoundHUD>();
 			roundHud.roundLabel = Text("RoundLabel", round.transform, "round");
 			roundHud.roundValue = Text("RoundText", round.transform);
+			// Hidden until shown, as RoundHUD.visible starts false.
+			roundHud.roundLabel.renderer.enabled = roundHud.roundValue.renderer.enabled = false;
 
 			GameObject speed = Host.Build.Obj("SpeedHUD", t);
 			SpeedHUD speedHud = speed.AddComponent<SpeedHUD>();

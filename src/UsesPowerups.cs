@@ -226,7 +226,8 @@ public class UsesPowerups : MonoBehaviour
 				ApplyTimeSlow(active);
 			}
 			
-			active.timeLeft -= Time.deltaTime;
+			// Bullet time does not stretch its own length.
+			active.timeLeft -= active.timeSlowApplied ? Time.deltaTime / active.data.timeFactor : Time.deltaTime;
 			if (active.timeLeft <= 0.0f)
 			{
 				EndEffect(active);

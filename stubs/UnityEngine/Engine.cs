@@ -88,7 +88,11 @@ namespace UnityEngine
         // Forgets every object, coroutine and setting of the frame loop (tests start each case from nothing).
         public static void Reset()
         {
-            foreach (GameObject go in scene) go.destroyed = true;
+            foreach (GameObject go in scene)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             scene = new List<GameObject>();
             coroutines = new List<Coroutine>();
             destroyQueue = new List<KeyValuePair<Object, float>>();
