@@ -17,9 +17,10 @@ namespace Host
 	//                             GameOverExtraLifeButton (one more try, 250 bits)
 	//   [Panel] TutorialLost      TutorialLostLeftButton (main menu), TutorialLostRightButton (retry)
 	//
-	// The tutorial message box is the one object outside the panel (see Hud).
-	// The results panels are made before their ResultsScreenPanelManager object, so their scripts (LevelWinScreen,
-	// LSButton) start in the scene's first frame, while everything is still shown, before the manager hides them.
+	// Built inside Engine.BuildScene (MenuScene), so every field is wired before the scripts' Awake runs. The results
+	// panels are made before their ResultsScreenPanelManager object, so their scripts (LevelWinScreen, LSButton) start in
+	// the scene's first frame, while everything is still shown, before the manager hides them. The one object outside
+	// the panel is the tutorial message box (see Hud).
 	public static class GameHud
 	{
 		public static void Build(Transform gamePanel)
@@ -202,11 +203,6 @@ namespace Host
 			// Hidden until shown, as RoundHUD.visible starts false.
 			roundHud.roundLabel.renderer.enabled = roundHud.roundValue.renderer.enabled = false;
 
-			GameObject speed = Host.Build.Obj("SpeedHUD", t);
-			SpeedHUD speedHud = speed.AddComponent<SpeedHUD>();
-			speedHud.speedValueStatic = Text("SpeedLabel", speed.transform, "speed");
-			speedHud.speedValue = Text("SpeedText", speed.transform);
-
 			GameObject bits = Host.Build.Obj("BitsCount", t);
 			bits.AddComponent<BitsCount>().bitsCount = Text("BitsText", bits.transform);
 			return hud;
@@ -241,7 +237,7 @@ namespace Host
 			control.survivalHud = hud.survivalHud;
 			control.powerupIndicator = hud.powerupIndicator;
 
-			GameObject pivot = Host.Build.Obj("PowerupPivot", t);
+			GameObject pivot = Host.Build.Obj("PowerupSlotsPivot", t);
 			pivot.transform.localPosition = new Vector3(0f, -8f, 0f);
 			control.powerupPivot = pivot.transform;
 			control.powerups = new ActivatedStartingSlot[5];
@@ -276,7 +272,7 @@ namespace Host
 			GameObject go = Host.Build.Obj("KillIndicator", parent);
 			KillIndicator indicator = go.AddComponent<KillIndicator>();
 			indicator.killMessageText = Text("KillMessageText", go.transform);
-			indicator.scoreText = Text("KillScoreText", go.transform, "0");
+			indicator.scoreText = Text("KillScoreText", go.transform);
 			indicator.killHud = killsHud;
 			return indicator;
 		}

@@ -10,7 +10,7 @@ namespace Host
 	//         the fire ring gets "<colour>Projectile" from PDFireRing.
 	// Layers: bikes 9-12 and their fresh wall segments (BikeScript from GameModerator.layerMap), finished walls 8
 	//         (WallScript), arena walls 22 (ObstacleDetector's arena-bounds mask), everything else 0.
-	//         Only the bike has a (kinematic) Rigidbody, and the missile, so that their triggers fire.
+	//         Only the bike has a (kinematic) Rigidbody: every trigger the round needs has a bike on one side.
 	public static class Prefabs
 	{
 		// GameObjectFactory.ChooseBike slots.
@@ -46,15 +46,26 @@ namespace Host
 			objects.bitsCapsule = Build.Prefab("BitsCapsule", Arenas.Coin);
 			objects.newArenas = Arenas.All(objects.oldPowerupPrefab);
 
-			games.gameModeratorPrefab = Build.Prefab("Moderator", go => go.AddComponent<GameModerator>());
+			games.gameModeratorPrefab = Build.Prefab("Moderator", go => { go.AddComponent<GameModerator>(); SpeedHud(go); });
 			games.onlineGameModeratorPrefab = Build.Prefab("Moderator", go =>
 			{
 				go.AddComponent<NetworkView>();
 				go.AddComponent<OnlineGameModerator>();
+				SpeedHud(go);
 			});
 			GameObject hovering = HoveringCamera();
 			games.loaderPrefab = Loader<Loader>(playerCamera, hovering);
 			games.onlineLoaderPrefab = Loader<OnlineLoader>(playerCamera, hovering);
+		}
+
+		// The speed readout lives with the moderator, which tells it about itself once a human bike is in the game (its
+		// Start waits for that, so it must stay active from the start of the round).
+		static void SpeedHud(GameObject moderator)
+		{
+			GameObject speed = Build.Obj("SpeedHUD", moderator.transform);
+			SpeedHUD hud = speed.AddComponent<SpeedHUD>();
+			hud.speedValueStatic = Build.Text("SpeedLabel", speed.transform, "speed");
+			hud.speedValue = Build.Text("SpeedText", speed.transform);
 		}
 
 		// A blank-looking renderer on the object itself.
@@ -280,15 +291,13 @@ namespace Host
 			});
 		}
 
+		// No Rigidbody: a missile's trigger fires on the bikes (which have one), not on the other missiles of its volley.
 		static GameObject Missile()
 		{
 			return Build.Prefab("Missile", go =>
 			{
 				Paint(go);
 				Build.Box(go, new Vector3(0.5f, 0.5f, 1.5f));
-				Rigidbody body = go.AddComponent<Rigidbody>();
-				body.isKinematic = true;
-				body.useGravity = false;
 				go.AddComponent<MissileProjectile>();
 			});
 		}

@@ -12,7 +12,7 @@ public class AyProjectile : MonoBehaviour {
 	private float speed;
 
 	private Transform myTransform;
-	void Start() {
+	protected virtual void Start() {
 		myTransform = transform;
 	}
 	

@@ -7,7 +7,8 @@ public class MissileProjectile : AyProjectile {
 	/// The missile destroys itself after 3 seconds or on its first trigger contact, whichever comes
 	/// first.
 	/// </summary>
-	void Start() {
+	protected override void Start() {
+		base.Start();
 		timeLeft = 3.0f;
 	}
 	
