@@ -4,7 +4,8 @@ using UnityEngine;
 
 namespace Host
 {
-	// The typed commands: tap/press/release NAME, key NAME down|up, wait SECONDS, show.
+	// The typed commands: tap/press/release NAME, key NAME down|up, wait SECONDS, show; gui LABEL and type N TEXT for the
+	// immediate-mode GUI of the online screens; players 2 for a two-player game; newai for AI bikes driven by AIPlayer3.
 	public static class Commands
 	{
 		public static void Run(string line)
@@ -24,6 +25,14 @@ namespace Host
 					break;
 				case "wait": Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 				case "show": Console.WriteLine(Game.Show()); break;
+				case "gui": Engine.PressGUIButton(arg); Engine.Run(0.5f); break;
+				case "type":
+					string[] t = arg.Split(new[] { ' ' }, 2);
+					Engine.TypeGUIText(int.Parse(t[0]), t.Length > 1 ? t[1] : "");
+					Engine.Step();
+					break;
+				case "players": AySingleton<GameMode>.instance.settings.numOfLocalPlayers = int.Parse(arg); break;
+				case "newai": EvolvingAIChallengeMode.Replace(); break;
 				default: Console.WriteLine("unknown command: " + words[0]); break;
 			}
 		}

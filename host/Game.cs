@@ -42,7 +42,8 @@ namespace Host
 			Engine.Run(0.5f);
 		}
 
-		// The current panel (and results panel), the texts a player can see, the bits balance.
+		// The current panel (and results panel), the texts a player can see, the online screens' GUI and listed games, the
+		// bits balance.
 		public static string Show()
 		{
 			var text = new StringBuilder();
@@ -55,6 +56,11 @@ namespace Host
 			text.AppendLine();
 			var texts = Object.FindObjectsOfType(typeof(SpriteText)).Cast<SpriteText>().Where(Visible).Select(t => t.Text.Replace("\n", " "));
 			text.AppendLine("texts: " + string.Join(" | ", texts));
+			string[] gui = Engine.DrawnGUI();
+			if (gui.Length > 0) text.AppendLine("gui: " + string.Join(" | ", gui));
+			MasterServer.RequestHostList(Constants.OnlineGameTypeName);
+			HostData[] games = MasterServer.PollHostList();
+			if (games.Length > 0) text.AppendLine("listed: " + string.Join(" | ", games.Select(g => g.gameName + " [" + g.connectedPlayers + " / " + g.playerLimit + "]")));
 			LSApplication app = AySingleton<LSApplication>.instance;
 			if (app != null) text.Append("bits: " + app.purchases.bits.val);
 			return text.ToString();

@@ -11,6 +11,9 @@ namespace Host
 		public static void Register()
 		{
 			Engine.RegisterScene(Constants.MenuScene, MenuScene.Build);
+			Engine.RegisterScene(Constants.OnlineMenu, OnlineScenes.Menu);
+			Engine.RegisterScene(Constants.OnlineLobby, OnlineScenes.Lobby);
+			Engine.RegisterScene(Constants.GameScene, OnlineScenes.Game);
 		}
 	}
 }

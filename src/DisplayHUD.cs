@@ -27,7 +27,9 @@ public class DisplayHUD : MonoBehaviour
 		ezGui.PositionEdgeItem(killsHud.transform, AyEZGUI.Side.LEFT, 1.5f);
 		ezGui.PositionEdgeItem(timeHud.transform, AyEZGUI.Side.LEFT, 1.5f);
 
-		powerupIndicator.SetPlayerPowerups(moderator.firstPlayerInfo.bikeScript.gameObject.GetComponent<UsesPowerups>());
+		// Online, the players' bikes come after the loader's packet, so there is no first player yet.
+		if (moderator.firstPlayerInfo != null)
+			powerupIndicator.SetPlayerPowerups(moderator.firstPlayerInfo.bikeScript.gameObject.GetComponent<UsesPowerups>());
 		
 
 		// The survival display is removed only in challenge mode; every other mode keeps it.

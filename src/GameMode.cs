@@ -51,6 +51,7 @@ public class GameMode : AySingleton<GameMode>
 	public PlayerSettings secondPlayer = new PlayerSettings() { color = "Blue" };
 
 	protected Name modeName;
+	int arenaIndex;
 
 	/// <summary>
 	/// Destroys the current mode and makes the new one at once, so callers can use it in the same
@@ -101,9 +102,19 @@ public class GameMode : AySingleton<GameMode>
 		return new ArenaSelectionScreen.Settings();
 	}
 
+	/// <summary>
+	/// A plain mode plays the online game: the bikes OnlineHelper and OnlineLoader leave in
+	/// PlayerPrefs, in the arena OnlineHelper.LoadLevel sets, at the lobby's "Speed: 3" (the 0.4
+	/// steps of the challenge speeds).
+	/// </summary>
 	public virtual Loader.Settings BuildLoaderSettings()
 	{
-		return new Loader.Settings();
+		Loader.Settings settings = new Loader.Settings();
+		settings.numOfHumans = PlayerPrefs.GetInt("Humans");
+		settings.numOfAI = PlayerPrefs.GetInt("AIs");
+		settings.arenaPrefab = AySingleton<GameObjectFactory>.instance.newArenas[arenaIndex];
+		settings.speedMultiplier = 0.4f * 3;
+		return settings;
 	}
 
 	/// <summary>
@@ -124,5 +135,6 @@ public class GameMode : AySingleton<GameMode>
 
 	public virtual void SetArenaIndex(int index)
 	{
+		arenaIndex = index;
 	}
 }

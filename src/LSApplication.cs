@@ -92,12 +92,13 @@ public class LSApplication : AySingleton<LSApplication>
 
 	void Start()
 	{
+		// Only the server can answer the version check (LocalBackend's empty confirmation has no latest_version).
+		AySingleton<BackendDispatcher>.instance.Dispatch(new CheckVersionNumber(version, instanceId, OnOldVersion));
 		LocalBackend localBackend = FindObjectOfType(typeof(LocalBackend)) as LocalBackend;
 		if (localBackend != null)
 		{
 			AySingleton<BackendDispatcher>.instance.SetBackend(localBackend.ProcessCommand);
 		}
-		AySingleton<BackendDispatcher>.instance.Dispatch(new CheckVersionNumber(version, instanceId, OnOldVersion));
 	}
 
 	void ReportError(LogInfo crashInfo)

@@ -6,6 +6,9 @@ public class OnlineLoader : Loader {
 
 	public OnlineLoader() : base() {}
 
+	// Every peer starts its game in Initiate, once GameFactory has made the loader.
+	public override void Awake() {}
+
 	// Given the true number of connections spawn the correct number of AIs.
 	public void Initiate()
 	{

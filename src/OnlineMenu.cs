@@ -458,8 +458,8 @@ public class OnlineMenu : MonoBehaviour {
  		string color = BikeSkin.IndexToString((int)HashtableUtils.GetInt(bike1Prefs,"selectedColor")) ;
 		GameMode.instance.firstPlayer.color = color;
 		
-		// Stores the raw 0-2 setting, unlike Update, which adds 1.
-		int jumpSpeed = (int)bike1Prefs["jumpSetting"];
+		// The 0-2 setting is stored as jump speed 1-3, as Update does.
+		int jumpSpeed = (int)bike1Prefs["jumpSetting"] + 1;
 		GameMode.instance.firstPlayer.jumpSpeed = jumpSpeed;
 	}
 	

@@ -82,6 +82,8 @@ namespace UnityEngine
         // The next GUI.Button with this label or tooltip answers true; the TextField drawn n-th in a pass returns the text.
         public static void PressGUIButton(string label) { GUI.pressed.Add(label); }
         public static void TypeGUIText(int field, string text) { GUI.typed[field] = text; }
+        // The labels and [buttons] the last GUI pass drew.
+        public static string[] DrawnGUI() { return GUI.drawn.ToArray(); }
 
         public static void Post(Action action) { lock (posted) posted.Enqueue(action); }
 

@@ -163,8 +163,9 @@ namespace UnityEngine
         public static void Disconnect()
         {
             if (peerType == NetworkPeerType.Disconnected) return;
-            peerType = NetworkPeerType.Disconnected;
+            // As in Unity, the callback still sees whether this peer was the server.
             Engine.Broadcast("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
+            peerType = NetworkPeerType.Disconnected;
         }
 
         public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification) { }

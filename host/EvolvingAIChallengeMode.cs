@@ -1,0 +1,34 @@
+using UnityEngine;
+
+namespace Host
+{
+	// The challenge mode with the loader's default of AI bikes driven by AIPlayer3 (Loader.Settings.useNewAI), which
+	// every rules class turns off; the `newai` command puts it in place of the current mode.
+	public class EvolvingAIChallengeMode : ChallengeGameMode
+	{
+		public static void Replace()
+		{
+			GameMode old = AySingleton<GameMode>.instance;
+			AySingleton<GameMode>.DestroyInstance();
+			GameMode mode = new GameObject("GameMode").AddComponent<EvolvingAIChallengeMode>();
+			if (old != null)
+			{
+				mode.settings = old.settings;
+				mode.firstPlayer = old.firstPlayer;
+				mode.secondPlayer = old.secondPlayer;
+			}
+		}
+
+		protected override void SingletonAwake()
+		{
+			OnBuilt();
+		}
+
+		public override Loader.Settings BuildLoaderSettings()
+		{
+			Loader.Settings settings = base.BuildLoaderSettings();
+			settings.useNewAI = true;
+			return settings;
+		}
+	}
+}
