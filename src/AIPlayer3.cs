@@ -123,7 +123,7 @@ public class AIPlayer3 : MonoBehaviour
         aistate.obstacleDistances[4] = od.ForwardRightObstacleDistance();
         aistate.obstacleDistances[5] = od.FrontArenaBoundsDistance();
 
-        aistate.influences[0] = bikeScript.influenceMap.GetCost(new Vector2(this.transform.position.x, this.transform.position.z), bikeScript.BikeFront());
+        aistate.influences[0] = bikeScript.influenceMap.GetCost(new Vector2(this.transform.position.x, this.transform.position.z), bikeScript.BikeForwardDirection());
         aistate.influences[1] = bikeScript.influenceMap.GetCost(new Vector2(this.transform.position.x, this.transform.position.z), bikeScript.BikeLeftDirection());
         aistate.influences[2] = bikeScript.influenceMap.GetCost(new Vector2(this.transform.position.x, this.transform.position.z), bikeScript.BikeRightDirection());
 

@@ -186,7 +186,7 @@ namespace UnityEngine
         static void Notify(KeyValuePair<Collider, Collider> pair, string message)
         {
             Deliver(pair.Key, pair.Value, message);
-            if (Valid(pair.Key) && Valid(pair.Value)) Deliver(pair.Value, pair.Key, message);
+            if (Valid(pair.Value)) Deliver(pair.Value, pair.Key, message);
         }
 
         static void Deliver(Collider self, Collider other, string message)
