@@ -26,6 +26,11 @@ namespace Host
 		{
 			GameObject go = FindActive(name);
 			if (go == null) return;
+			if (!Shown(go.transform))
+			{
+				Debug.Log(name + " is not on screen");
+				return;
+			}
 			UIButton button = go.GetComponent<UIButton>();
 			UIRadioBtn radio = go.GetComponent<UIRadioBtn>();
 			if (button != null) button.SimulateInput(evt);
@@ -69,8 +74,13 @@ namespace Host
 		// Shown: a non-empty text with its renderer on, on an active object whose parents are active and not scaled to nothing.
 		static bool Visible(SpriteText t)
 		{
-			if (string.IsNullOrEmpty(t.Text) || t.renderer == null || !t.renderer.enabled) return false;
-			for (Transform p = t.transform; p != null; p = p.parent)
+			return !string.IsNullOrEmpty(t.Text) && t.renderer != null && t.renderer.enabled && Shown(t.transform);
+		}
+
+		// On an active object whose parents are active and not scaled to nothing (a closed popup).
+		static bool Shown(Transform t)
+		{
+			for (Transform p = t; p != null; p = p.parent)
 				if (!p.gameObject.active || p.localScale.x == 0 || p.localScale.y == 0) return false;
 			return true;
 		}

@@ -48,7 +48,7 @@ public class GameMode : AySingleton<GameMode>
 
 	public Settings settings = new Settings();
 	public PlayerSettings firstPlayer = new PlayerSettings();
-	public PlayerSettings secondPlayer = new PlayerSettings() { color = "Blue" };
+	public PlayerSettings secondPlayer = new PlayerSettings() { color = "Green" };
 
 	protected Name modeName;
 	int arenaIndex;

@@ -97,7 +97,7 @@ public class Loader : MonoBehaviour
 		}
 		else if(humansToSpawn == 2)
 		{
-			SetupTwoPlayer();
+			loaderPacket.firstPlayer = SetupTwoPlayer(loaderPacket.allBikes);
 		}
 
 		loaderPacket.arena = arena.GetComponent<ArenaDesc>();
@@ -185,7 +185,7 @@ public class Loader : MonoBehaviour
 		return playerInfo;
 	}
 	
-	private void SetupTwoPlayer()
+	private GameModerator.PlayerInfo SetupTwoPlayer(List<BikeScript> allBikes)
 	{
 		// Set up the first player...		
 		bool isUpsideDown = false;
@@ -247,6 +247,18 @@ public class Loader : MonoBehaviour
 		
 		jumpSetting = GetJumpSpeed(AySingleton<GameMode>.instance.secondPlayer.jumpSpeed);
 		secondaryPlayerBike.SetJumpingSpeed(jumpSetting);
+		
+		allBikes.Add(playerBike);
+		allBikes.Add(secondaryPlayerBike);
+		
+		// The keys steer both bikes, so the first player has no touch control.
+		GameModerator.PlayerInfo playerInfo = new GameModerator.PlayerInfo();
+		playerInfo.bikeScript = playerBike;
+		playerInfo.cameraScript = playerCamera;
+		playerInfo.hud = FindObjectOfType(typeof(DisplayHUD)) as DisplayHUD;
+		playerInfo.transform = playerBike.transform;
+		playerInfo.rootObject = bikeObject;
+		return playerInfo;
 	}
 	
 	void OnDestroy()

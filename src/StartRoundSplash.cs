@@ -68,7 +68,7 @@ public class StartRoundSplash : MonoBehaviour
 		if (gameMode != null)
 		{
 			TelvetroGameMode.GameRulesType rules = gameMode.GetCurrentRules().GetRulesType();
-			if (rules == TelvetroGameMode.GameRulesType.CHALLENGE)
+			if (rules == TelvetroGameMode.GameRulesType.NORMAL)
 			{
 				int roundNum = gameMode.progression.CurrentRoundNumber();
 				int numOfRounds = gameMode.progression.NumOfRounds();

@@ -60,7 +60,7 @@ public class SurvivalLevelProgression : LevelProgression
             tournamentScore += roundScore.CalculateTotal();
 
             // only send score when the game is actually won (worst issue is 1 person winning 1 level in 5 seconds and hence messing up the overall time> probably won't happen)
-            if (outcome == Outcome.LEVEL_WON) {
+            if (outcome == Outcome.LEVEL_WON || outcome == Outcome.GAME_WON) {
                 TelvetroHighscores.GetInstance().SubmitSurvivalScore(tournamentScore, curLevelIndex);
             }
 		}
@@ -173,7 +173,8 @@ public class SurvivalLevelProgression : LevelProgression
         settings.middleButton.active = true;
         settings.middleButton.message = ((int)totalScoreTime).ToString();
         settings.livesText.active = true;
-        settings.livesText.message = playerLifes.ToString() + " OF 2";
+        // ProcessOutcome has already given a lost game its lives back.
+        settings.livesText.message = (theOutcome == Outcome.GAME_LOST ? 0 : playerLifes).ToString() + " OF 2";
 
         settings.leftButton.active = true;
         settings.leftButton.message = "main menu";

@@ -110,7 +110,15 @@ public class TelvetroGameMode : GameMode
 		{
 			AySingleton<TutorialGameRules>.instance.Activate();
 		}
-		return rules.BuildLoaderSettings();
+		Loader.Settings loaderSettings = rules.BuildLoaderSettings();
+		if (rules is NormalGameRules)
+		{
+			// Every local player gets a bike; the AIs take what is left of the arena's four spawn
+			// points.
+			loaderSettings.numOfHumans = settings.numOfLocalPlayers;
+			loaderSettings.numOfAI = Mathf.Min(loaderSettings.numOfAI, 4 - loaderSettings.numOfHumans);
+		}
+		return loaderSettings;
 	}
 
 	/// <summary>
