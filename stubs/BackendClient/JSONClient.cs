@@ -72,7 +72,7 @@ namespace BelvaviaUnityClient {
 			if (string.IsNullOrWhiteSpace(text)) return null;
 			try {
 				JSObject o = JSObject.FromJSON(text);
-				return o.Core.Node is System.Text.Json.Nodes.JsonObject ? o : null;
+				return ((Internal.IJsonTree)o).Core.Node is System.Text.Json.Nodes.JsonObject ? o : null;
 			} catch (System.Text.Json.JsonException) {
 				return null;
 			}

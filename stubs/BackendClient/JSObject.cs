@@ -109,8 +109,7 @@ namespace BelvaviaUnityClient.Internal {
 		static JsonNode ToNode(object value) {
 			switch (value) {
 				case null: return null;
-				case AyogoUnityClient.JSObject aj: return aj.Core.Node;
-				case BelvaviaUnityClient.JSObject bj: return bj.Core.Node;
+				case IJsonTree tree: return tree.Core.Node;
 				case string s: return JsonValue.Create(s);
 				case bool b: return JsonValue.Create(b);
 				case int i: return JsonValue.Create(i);
@@ -136,48 +135,35 @@ namespace BelvaviaUnityClient.Internal {
 	}
 }
 
-namespace AyogoUnityClient {
-	using BelvaviaUnityClient.Internal;
+namespace BelvaviaUnityClient.Internal {
+	internal interface IJsonTree { JsonCore Core { get; } }
 
-	/// <summary>Mutable JSON tree. Children returned by the indexer share the parent's data.</summary>
-	public class JSObject {
-		internal readonly JsonCore Core;
-		public JSObject() { Core = JsonCore.NewObject(); }
-		internal JSObject(JsonCore core) { Core = core; }
+	/// <summary>Mutable JSON tree: what both JSObject types are. Children returned by the indexer share the parent's data;
+	/// the indexer and FromJSON give the public type itself.</summary>
+	public abstract class JsonTree<TSelf> : IJsonTree where TSelf : JsonTree<TSelf>, new() {
+		JsonCore core = JsonCore.NewObject();
+		JsonCore IJsonTree.Core { get { return core; } }
 
-		public static JSObject FromJSON(string json) { return new JSObject(JsonCore.Parse(json)); }
-		public string ToJSON() { return Core.ToJSON(); }
-		public override string ToString() { return Core.ToJSON(); }
-		public bool Has(string key) { return Core.Has(key); }
-		public T Get<T>(string key) { return Core.Get<T>(key); }
-		public void Set(string key, object value) { Core.Set(key, value); }
-		public IEnumerable<string> GetKeys() { return Core.Keys(); }
-		public JSObject this[string key] {
-			get { return new JSObject(Core.Child(key)); }
-			set { Core.Set(key, value); }
+		static TSelf Wrap(JsonCore c) { TSelf t = new TSelf(); t.core = c; return t; }
+
+		public static TSelf FromJSON(string json) { return Wrap(JsonCore.Parse(json)); }
+		public string ToJSON() { return core.ToJSON(); }
+		public override string ToString() { return core.ToJSON(); }
+		public bool Has(string key) { return core.Has(key); }
+		public T Get<T>(string key) { return core.Get<T>(key); }
+		public void Set(string key, object value) { core.Set(key, value); }
+		public IEnumerable<string> GetKeys() { return core.Keys(); }
+		public TSelf this[string key] {
+			get { return Wrap(core.Child(key)); }
+			set { core.Set(key, value); }
 		}
 	}
 }
 
+namespace AyogoUnityClient {
+	public class JSObject : BelvaviaUnityClient.Internal.JsonTree<JSObject> { }
+}
+
 namespace BelvaviaUnityClient {
-	using BelvaviaUnityClient.Internal;
-
-	/// <summary>Mutable JSON tree. Children returned by the indexer share the parent's data.</summary>
-	public class JSObject {
-		internal readonly JsonCore Core;
-		public JSObject() { Core = JsonCore.NewObject(); }
-		internal JSObject(JsonCore core) { Core = core; }
-
-		public static JSObject FromJSON(string json) { return new JSObject(JsonCore.Parse(json)); }
-		public string ToJSON() { return Core.ToJSON(); }
-		public override string ToString() { return Core.ToJSON(); }
-		public bool Has(string key) { return Core.Has(key); }
-		public T Get<T>(string key) { return Core.Get<T>(key); }
-		public void Set(string key, object value) { Core.Set(key, value); }
-		public IEnumerable<string> GetKeys() { return Core.Keys(); }
-		public JSObject this[string key] {
-			get { return new JSObject(Core.Child(key)); }
-			set { Core.Set(key, value); }
-		}
-	}
+	public class JSObject : Internal.JsonTree<JSObject> { }
 }
