@@ -191,18 +191,6 @@ namespace Host
 			hud.tutorialBox = box.gameObject.AddComponent<TutorialMessageBox>();
 			hud.tutorialBox.msgBox = box;
 
-			GameObject lives = Host.Build.Obj("LivesHUD", t);
-			LivesHUD livesHud = lives.AddComponent<LivesHUD>();
-			livesHud.livesTextStatic = Text("LivesLabel", lives.transform, "lives");
-			livesHud.livesText = Text("LivesText", lives.transform);
-
-			GameObject round = Host.Build.Obj("RoundHUD", t);
-			RoundHUD roundHud = round.AddComponent<RoundHUD>();
-			roundHud.roundLabel = Text("RoundLabel", round.transform, "round");
-			roundHud.roundValue = Text("RoundText", round.transform);
-			// Hidden until shown, as RoundHUD.visible starts false.
-			roundHud.roundLabel.renderer.enabled = roundHud.roundValue.renderer.enabled = false;
-
 			GameObject bits = Host.Build.Obj("BitsCount", t);
 			bits.AddComponent<BitsCount>().bitsCount = Text("BitsText", bits.transform);
 			return hud;
