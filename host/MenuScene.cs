@@ -42,6 +42,7 @@ namespace Host
 		public static void Build()
 		{
 			Singletons();
+			Factories();
 
 			GameObject cameraObject = Obj("UICamera", null);
 			Transform ui = cameraObject.transform;
@@ -71,7 +72,8 @@ namespace Host
 			StoreSelect(Obj("[Panel] StoreSelectScreen", panels));
 		}
 
-		static void Singletons()
+		// Also built by the online scenes: each scene holds the singletons, and a reload keeps the first of each.
+		internal static void Singletons()
 		{
 			Single<LSApplication>();
 			Single<AyEZGUI>().screenHeight = 10f;
@@ -84,10 +86,17 @@ namespace Host
 			music.gameObject.AddComponent<AudioListener>();
 			music.screams = new[] { new AudioClip { name = "Scream0" }, new AudioClip { name = "Scream1" } };
 			Single<BackendDispatcher>();
+		}
+
+		// The factories of a round with their prefabs.
+		internal static GameFactory Factories()
+		{
 			GameObjectFactory objects = Single<GameObjectFactory>();
 			GameObject games = Obj("GameFactory", null);
 			games.AddComponent<NetworkView>();
-			Prefabs.Fill(objects, games.AddComponent<GameFactory>());
+			GameFactory factory = games.AddComponent<GameFactory>();
+			Prefabs.Fill(objects, factory);
+			return factory;
 		}
 
 		static void MainMenu(GameObject panel)

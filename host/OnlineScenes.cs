@@ -14,7 +14,7 @@ namespace Host
 		// OnlineMenu with its preview bike, the GameMode it reads and the "Online Helper" that hosts and joins.
 		public static void Menu()
 		{
-			Singletons();
+			MenuScene.Singletons();
 			Obj("GameMode").AddComponent<GameMode>();
 			Helper(Obj("Online Helper"));
 
@@ -41,7 +41,7 @@ namespace Host
 		// when no helper came with the player.
 		public static void Lobby()
 		{
-			Singletons();
+			MenuScene.Singletons();
 			GameObject camera = Obj("Main Camera");
 			camera.AddComponent<Camera>();
 			camera.AddComponent<NetworkView>();
@@ -65,30 +65,12 @@ namespace Host
 		// scene the GAME panel does), so the scene starts one as that panel would, once the scene is up.
 		public static void Game()
 		{
-			Singletons();
+			MenuScene.Singletons();
 			GameObject ui = Obj("UICamera");
 			ui.AddComponent<Camera>();
 			GameHud.Build(Obj("[Panel] GameHUD", ui.transform).transform);
-			GameObject games = Obj("GameFactory");
-			games.AddComponent<NetworkView>();
-			GameFactory factory = games.AddComponent<GameFactory>();
-			Prefabs.Fill(Single<GameObjectFactory>(), factory);
+			GameFactory factory = MenuScene.Factories();
 			Engine.Post(() => factory.StartGame(null));
-		}
-
-		// The menu scene's singletons that a round and its HUD use.
-		static void Singletons()
-		{
-			Single<LSApplication>();
-			Single<AyEZGUI>().screenHeight = 10f;
-			Single<TutorialGameRules>();
-			Single<MovingObstaclesDetector>();
-			Single<LSAnalytics>();
-			Single<BackendDispatcher>();
-			MusicPlayer music = Single<MusicPlayer>();
-			music.gameObject.AddComponent<AudioSource>().clip = new AudioClip { name = "Music" };
-			music.gameObject.AddComponent<AudioListener>();
-			music.screams = new[] { new AudioClip { name = "Scream0" }, new AudioClip { name = "Scream1" } };
 		}
 
 		static void Helper(GameObject go)
@@ -98,7 +80,6 @@ namespace Host
 		}
 
 		static GameObject Obj(string name, Transform parent = null) { return Build.Obj(name, parent); }
-		static T Single<T>() where T : Component { return Obj(typeof(T).Name).AddComponent<T>(); }
 		static void Paint(GameObject go) { go.AddComponent<MeshRenderer>().sharedMaterial = Build.Blank(); }
 	}
 }
