@@ -69,7 +69,7 @@ public class OnlineTests : Fresh, IDisposable
 	[Fact]
 	public void ConnectingWhereNoGameIsHostedShowsConnectionFailedThenTheMenu()
 	{
-		Engine.TypeGUIText(0, "10.0.0.9");
+		Engine.TypeGUIText(0, "127.0.0.1");
 		Engine.Step();
 		Gui("Connect");
 		Assert.True(Engine.RunUntil(() => Engine.DrawnGUI().Contains("Connection Failed"), 3f));
