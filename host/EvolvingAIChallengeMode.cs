@@ -8,15 +8,7 @@ namespace Host
 	{
 		public static void Replace()
 		{
-			GameMode old = AySingleton<GameMode>.instance;
-			AySingleton<GameMode>.DestroyInstance();
-			GameMode mode = new GameObject("GameMode").AddComponent<EvolvingAIChallengeMode>();
-			if (old != null)
-			{
-				mode.settings = old.settings;
-				mode.firstPlayer = old.firstPlayer;
-				mode.secondPlayer = old.secondPlayer;
-			}
+			Replace<EvolvingAIChallengeMode>();
 		}
 
 		protected override void SingletonAwake()

@@ -59,27 +59,36 @@ public class GameMode : AySingleton<GameMode>
 	/// </summary>
 	public static GameMode BuildGameMode(GameMode.Name name)
 	{
-		GameMode old = instance;
-		AySingleton<GameMode>.DestroyInstance();
-
-		GameObject modeObject = new GameObject("GameMode");
 		GameMode mode;
 		if (name == Name.CHALLENGE || name == Name.TUTORIAL)
 		{
-			mode = modeObject.AddComponent<ChallengeGameMode>();
+			mode = Replace<ChallengeGameMode>();
 		}
 		else
 		{
-			mode = modeObject.AddComponent<TelvetroGameMode>();
+			mode = Replace<TelvetroGameMode>();
 		}
 		mode.modeName = name;
+		mode.OnBuilt();
+		return mode;
+	}
+
+	/// <summary>
+	/// Puts a new mode of that class in place of the current one, with the current players'
+	/// settings.
+	/// </summary>
+	protected static T Replace<T>() where T : GameMode
+	{
+		GameMode old = instance;
+		AySingleton<GameMode>.DestroyInstance();
+
+		T mode = new GameObject("GameMode").AddComponent<T>();
 		if (old != null)
 		{
 			mode.settings = old.settings;
 			mode.firstPlayer = old.firstPlayer;
 			mode.secondPlayer = old.secondPlayer;
 		}
-		mode.OnBuilt();
 		return mode;
 	}
 

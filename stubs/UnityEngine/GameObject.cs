@@ -16,8 +16,7 @@ namespace UnityEngine
         public int layer;
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, true) { }
-        internal GameObject(string name, bool awake)
+        public GameObject(string name)
         {
             this.name = name;
             isAsset = Engine.AssetMode;

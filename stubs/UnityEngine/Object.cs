@@ -95,7 +95,7 @@ namespace UnityEngine
         static GameObject CloneObject(GameObject source, Transform parent, Dictionary<Object, Object> map,
                                       List<KeyValuePair<Component, Component>> pairs)
         {
-            var go = new GameObject(source.name, false);
+            var go = new GameObject(source.name);
             go.tag = source.tag;
             go.layer = source.layer;
             go.activeFlag = source.activeFlag;
