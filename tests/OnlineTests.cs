@@ -62,7 +62,7 @@ public class OnlineTests : Fresh, IDisposable
 
 		NetworkPlayerInfo[] slots = LobbySlots();
 		Assert.Equal(4, slots.Length);
-		NetworkPlayerInfo host = Assert.Single(slots.Where(p => p != null));
+		NetworkPlayerInfo host = Assert.Single(slots, p => p != null);
 		Assert.Equal(("Alice", "Green", 3), (host.playerName, host.bikeColor, host.jumpSpeed));
 	}
 
