@@ -255,6 +255,12 @@ public class LSApplication : AySingleton<LSApplication>
 	/// </summary>
 	public void GoBackToGUIPanel(MasterPanelManager.Panel panel)
 	{
+		UnwindTo(panel);
+		OnStackChanged();
+	}
+
+	void UnwindTo(MasterPanelManager.Panel panel)
+	{
 		if (!panelStack.Contains(panel))
 		{
 			panelStack.Push(panel);
@@ -263,7 +269,6 @@ public class LSApplication : AySingleton<LSApplication>
 		{
 			panelStack.Pop();
 		}
-		OnStackChanged();
 	}
 
 	/// <summary>
@@ -298,14 +303,7 @@ public class LSApplication : AySingleton<LSApplication>
 	/// </summary>
 	public void RestartSceneAtPowerups()
 	{
-		if (!panelStack.Contains(MasterPanelManager.Panel.BUY_POWERUPS))
-		{
-			panelStack.Push(MasterPanelManager.Panel.BUY_POWERUPS);
-		}
-		while (panelStack.Peek() != MasterPanelManager.Panel.BUY_POWERUPS)
-		{
-			panelStack.Pop();
-		}
+		UnwindTo(MasterPanelManager.Panel.BUY_POWERUPS);
 		ReloadScene();
 	}
 

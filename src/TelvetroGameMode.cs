@@ -146,21 +146,15 @@ public class TelvetroGameMode : GameMode
 	public void EquipPowerupsFromPurchasables()
 	{
 		Purchasables purchases = AySingleton<LSApplication>.instance.purchases;
-		List<PowerupType> loadout = new List<PowerupType>();
-		for (int i = 0; i < Purchasables.numOfPowerupSlots; i++)
+		// Pushed last to first, so the stack hands out the first slot first.
+		Stack<PowerupType> equipped = new Stack<PowerupType>();
+		for (int i = Purchasables.numOfPowerupSlots - 1; i >= 0; i--)
 		{
 			PowerupType type = purchases.UtilizeSlot(i);
 			if (type != PowerupType.None)
 			{
-				loadout.Add(type);
+				equipped.Push(type);
 			}
-		}
-
-		// Pushed last to first, so the stack hands out the first slot first.
-		Stack<PowerupType> equipped = new Stack<PowerupType>();
-		for (int i = loadout.Count - 1; i >= 0; i--)
-		{
-			equipped.Push(loadout[i]);
 		}
 		progression.powerups.OnNewLevel(equipped);
 	}
