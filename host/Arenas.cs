@@ -38,7 +38,7 @@ namespace Host
 				go.AddComponent<InfluenceMap>().size = Size;
 
 				GameObject floor = Build.Obj("Floor", t);
-				floor.AddComponent<MeshRenderer>().sharedMaterial = Build.Blank();
+				Build.Paint(floor);
 				floor.transform.localScale = new Vector3(Size, 1f, Size);
 				floor.transform.localPosition = new Vector3(0f, -0.5f, 0f);
 
@@ -87,7 +87,7 @@ namespace Host
 			wall.tag = "Arena Wall";
 			wall.layer = ArenaWallLayer;
 			wall.transform.localPosition = position;
-			wall.AddComponent<MeshRenderer>().sharedMaterial = Build.Blank();
+			Build.Paint(wall);
 			Build.Box(wall, size);
 		}
 
@@ -104,7 +104,7 @@ namespace Host
 		public static void Coin(GameObject go)
 		{
 			go.tag = "Coin";
-			go.AddComponent<MeshRenderer>().sharedMaterial = Build.Blank();
+			Build.Paint(go);
 			Build.Box(go, new Vector3(2f, 2f, 2f));
 			go.AddComponent<BitsCapsule>();
 		}

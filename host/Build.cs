@@ -17,17 +17,18 @@ namespace Host
 			return go;
 		}
 
-		public static T Add<T>(GameObject go) where T : Component
+		// A blank-looking renderer on the object itself.
+		public static MeshRenderer Paint(GameObject go)
 		{
-			return go.AddComponent<T>();
+			MeshRenderer r = go.AddComponent<MeshRenderer>();
+			r.sharedMaterial = Blank();
+			return r;
 		}
 
 		// An object with a script and a (blank) renderer.
 		public static T Shown<T>(string name, Transform parent) where T : Component
 		{
-			GameObject go = Obj(name, parent);
-			go.AddComponent<MeshRenderer>().sharedMaterial = Blank();
-			return go.AddComponent<T>();
+			return Paint(Obj(name, parent)).gameObject.AddComponent<T>();
 		}
 
 		public static UIButton Button(string name, Transform parent) { return Shown<UIButton>(name, parent); }

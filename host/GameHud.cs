@@ -198,9 +198,7 @@ namespace Host
 
 		static GameObject Life(string name, Transform parent)
 		{
-			GameObject go = Host.Build.Obj(name, parent);
-			go.AddComponent<MeshRenderer>().sharedMaterial = Host.Build.Blank();
-			return go;
+			return Host.Build.Paint(Host.Build.Obj(name, parent)).gameObject;
 		}
 
 		static SpriteText Faded(string name, Transform parent, string text)
@@ -233,10 +231,8 @@ namespace Host
 			{
 				GameObject slot = Host.Build.Obj("PowerupSlot" + i, pivot.transform);
 				slot.transform.localPosition = new Vector3(i * 3f - 6f, 0f, 0f);
-				GameObject icon = Host.Build.Obj("Powerup" + i + "Icon", slot.transform);
-				icon.AddComponent<MeshRenderer>().sharedMaterial = Host.Build.Blank();
 				ActivatedStartingSlot s = slot.AddComponent<ActivatedStartingSlot>();
-				s.icon = icon.AddComponent<UIStateToggleBtn>();
+				s.icon = Host.Build.Shown<UIStateToggleBtn>("Powerup" + i + "Icon", slot.transform);
 				s.inputButton = Button("Powerup" + i + "Button", slot.transform, Vector3.zero);
 				control.powerups[i] = s;
 			}

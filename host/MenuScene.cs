@@ -350,9 +350,7 @@ namespace Host
 
 		static Renderer Shape(string name, Transform parent)
 		{
-			Renderer renderer = Obj(name, parent).AddComponent<MeshRenderer>();
-			renderer.sharedMaterial = Host.Build.Blank();
-			return renderer;
+			return Host.Build.Paint(Obj(name, parent));
 		}
 	}
 }

@@ -20,9 +20,9 @@ namespace Host
 
 			GameObject bike = Obj("PreviewBike");
 			bike.transform.position = new Vector3(0f, 1f, 10f);
-			Paint(bike);
-			Paint(Obj("Light_Wheel_Main_Body_GEO", bike.transform));
-			Paint(Obj("Light_Wheel_Lights_GEO", bike.transform));
+			Build.Paint(bike);
+			Build.Paint(Obj("Light_Wheel_Main_Body_GEO", bike.transform));
+			Build.Paint(Obj("Light_Wheel_Lights_GEO", bike.transform));
 			bike.AddComponent<BikeSelectionShow>();
 
 			GameObject camera = Obj("Main Camera");
@@ -80,6 +80,5 @@ namespace Host
 		}
 
 		static GameObject Obj(string name, Transform parent = null) { return Build.Obj(name, parent); }
-		static void Paint(GameObject go) { go.AddComponent<MeshRenderer>().sharedMaterial = Build.Blank(); }
 	}
 }

@@ -68,18 +68,10 @@ namespace Host
 			hud.speedValue = Build.Text("SpeedText", speed.transform);
 		}
 
-		// A blank-looking renderer on the object itself.
-		static MeshRenderer Paint(GameObject go)
-		{
-			MeshRenderer r = go.AddComponent<MeshRenderer>();
-			r.sharedMaterial = Build.Blank();
-			return r;
-		}
-
 		static GameObject Art(string name, Transform parent)
 		{
 			GameObject go = Build.Obj(name, parent);
-			Paint(go);
+			Build.Paint(go);
 			return go;
 		}
 
@@ -105,7 +97,7 @@ namespace Host
 			{
 				go.tag = "Player";
 				go.transform.localScale = new Vector3(BikeScript.bikeScaleX, BikeScript.bikeScaleY, BikeScript.bikeScaleZ);
-				Paint(go);
+				Build.Paint(go);
 				Build.Box(go, new Vector3(BikeScript.bikeBoxSizeX, BikeScript.bikeBoxSizeY, BikeScript.bikeBoxSizeZ));
 				Rigidbody body = go.AddComponent<Rigidbody>();
 				body.isKinematic = true;
@@ -151,12 +143,12 @@ namespace Host
 		// WallScript grows the wall along z by its scale; Awake makes the wall's own copy of the ghost.
 		static GameObject Wall(Explosion explosion)
 		{
-			GameObject ghost = Build.Prefab("WallGhost", go => Paint(go));
+			GameObject ghost = Build.Prefab("WallGhost", go => Build.Paint(go));
 			return Build.Prefab("Wall", go =>
 			{
 				go.tag = "Walls";
 				go.transform.localScale = new Vector3(WallScript.wallThickness, 1f, 0.5f * WallScript.wallThickness);
-				Paint(go);
+				Build.Paint(go);
 				Build.Box(go, new Vector3(1f, 1f, 1f));
 				go.AddComponent<StaticAnimator>();
 				WallScript script = go.AddComponent<WallScript>();
@@ -169,7 +161,7 @@ namespace Host
 		{
 			return Build.Prefab("LightningBolt", go =>
 			{
-				Paint(go).sharedMaterial.SetColor("_TintColor", new Color(0.6f, 0.8f, 1f, 1f));
+				Build.Paint(go).sharedMaterial.SetColor("_TintColor", new Color(0.6f, 0.8f, 1f, 1f));
 				go.AddComponent<LightningBolt>();
 			});
 		}
@@ -178,7 +170,7 @@ namespace Host
 		{
 			return Build.Prefab(name, go =>
 			{
-				Paint(go);
+				Build.Paint(go);
 				DieAfterAnimation(go);
 			});
 		}
@@ -188,7 +180,7 @@ namespace Host
 			Explosion explosion = null;
 			Build.Prefab(name, go =>
 			{
-				Paint(go);
+				Build.Paint(go);
 				ParticleEmitter emitter = go.AddComponent<ParticleEmitter>();
 				AudioSource audio = go.AddComponent<AudioSource>();
 				audio.playOnAwake = false;
@@ -212,7 +204,7 @@ namespace Host
 		{
 			return Build.Prefab("FireTrail", go =>
 			{
-				Paint(go);
+				Build.Paint(go);
 				go.AddComponent<ParticleEmitter>();
 				go.AddComponent<FireTrail>();
 			});
@@ -265,7 +257,7 @@ namespace Host
 			return Build.Prefab(name, go =>
 			{
 				go.tag = "Powerup";
-				MeshRenderer model = Paint(go);
+				MeshRenderer model = Build.Paint(go);
 				Build.Box(go, new Vector3(3f, 3f, 3f));
 				go.AddComponent<NetworkView>();
 				go.AddComponent<Beacon>();
@@ -285,7 +277,7 @@ namespace Host
 		{
 			return Build.Prefab(name, go =>
 			{
-				Paint(go);
+				Build.Paint(go);
 				if (collider) Build.Box(go, new Vector3(12f, 3f, 12f));
 				go.AddComponent<AyFollower>().followRotation = true;
 			});
@@ -296,7 +288,7 @@ namespace Host
 		{
 			return Build.Prefab("Missile", go =>
 			{
-				Paint(go);
+				Build.Paint(go);
 				Build.Box(go, new Vector3(0.5f, 0.5f, 1.5f));
 				go.AddComponent<MissileProjectile>();
 			});

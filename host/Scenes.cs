@@ -6,8 +6,6 @@ namespace Host
 	// the indices of Constants.
 	public static class Scenes
 	{
-		public const int OnlineMenu = Constants.OnlineMenu;
-
 		public static void Register()
 		{
 			Engine.RegisterScene(Constants.MenuScene, MenuScene.Build);
