@@ -10,7 +10,7 @@ namespace Host
 		public static void Start(bool online)
 		{
 			Scenes.Register();
-			Application.LoadLevel(online ? Scenes.OnlineMenu : 0);
+			Application.LoadLevel(online ? Constants.OnlineMenu : Constants.MenuScene);
 			Engine.Step();
 			Engine.Run(0.5f);
 		}
@@ -31,10 +31,8 @@ namespace Host
 				Debug.Log(name + " is not on screen");
 				return;
 			}
-			UIButton button = go.GetComponent<UIButton>();
-			UIRadioBtn radio = go.GetComponent<UIRadioBtn>();
-			if (button != null) button.SimulateInput(evt);
-			else if (radio != null) radio.SimulateInput(evt);
+			UIControl control = go.GetComponent<UIControl>();
+			if (control != null) control.SimulateInput(evt);
 			else Debug.Log(name + " is not a button");
 		}
 

@@ -1,31 +1,42 @@
-// Stand-in for the EZ GUI library: UIButton, UIStateToggleBtn and UIRadioBtn, and SimulateInput, the driver hook.
+// Stand-in for the EZ GUI library: UIButton, UIStateToggleBtn and UIRadioBtn (the two buttons on one UIControl base), and
+// SimulateInput, the driver hook.
 // The host sends PRESS at touch-down, then RELEASE and TAP at release.
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UIButton : MonoBehaviour
+// What UIButton and UIRadioBtn share: their input delegates, and SimulateInput.
+public abstract class UIControl : MonoBehaviour
+{
+    protected EZInputDelegate inputDelegate;
+
+    public void AddInputDelegate(EZInputDelegate del) { inputDelegate += del; }
+
+    // Calls the delegates in order with this event, if the GameObject is active and the control enabled.
+    public void SimulateInput(POINTER_INFO.INPUT_EVENT evt)
+    {
+        if (!gameObject.active || !enabled) return;
+        OnInput(evt);
+        EZInputDelegate handlers = inputDelegate;
+        var ptr = new POINTER_INFO { evt = evt };
+        if (handlers != null) handlers(ref ptr);
+    }
+
+    // The control's own response, before the delegates hear of the event.
+    protected virtual void OnInput(POINTER_INFO.INPUT_EVENT evt) { }
+}
+
+public class UIButton : UIControl
 {
     public enum CONTROL_STATE { NORMAL, OVER, ACTIVE, DISABLED }
 
     public float width;
     public Color color = Color.white;
     public CONTROL_STATE controlState = CONTROL_STATE.NORMAL;
-    EZInputDelegate inputDelegate;
 
     public Color Color { get { return color; } set { color = value; } }
 
     public void SetInputDelegate(EZInputDelegate del) { inputDelegate = del; }
-    public void AddInputDelegate(EZInputDelegate del) { inputDelegate += del; }
     public void SetControlState(CONTROL_STATE s) { controlState = s; }
-
-    // Calls the delegates in order with this event, if the GameObject is active and the button enabled.
-    public void SimulateInput(POINTER_INFO.INPUT_EVENT evt)
-    {
-        if (!gameObject.active || !enabled) return;
-        EZInputDelegate handlers = inputDelegate;
-        var ptr = new POINTER_INFO { evt = evt };
-        if (handlers != null) handlers(ref ptr);
-    }
 }
 
 public class UIStateToggleBtn : MonoBehaviour
@@ -35,11 +46,10 @@ public class UIStateToggleBtn : MonoBehaviour
     public void SetToggleState(int s) { StateNum = s; }
 }
 
-public class UIRadioBtn : MonoBehaviour
+public class UIRadioBtn : UIControl
 {
     public bool selected;
     GameObject group;
-    EZInputDelegate inputDelegate;
 
     // Setting true clears every other radio button of the same group.
     public bool Value
@@ -77,15 +87,10 @@ public class UIRadioBtn : MonoBehaviour
     }
 
     public void SetGroup(GameObject g) { group = g; }
-    public void AddInputDelegate(EZInputDelegate del) { inputDelegate += del; }
 
-    // Selects itself on TAP, then calls the delegates in order, if the GameObject is active and the button enabled.
-    public void SimulateInput(POINTER_INFO.INPUT_EVENT evt)
+    // Selects itself on TAP.
+    protected override void OnInput(POINTER_INFO.INPUT_EVENT evt)
     {
-        if (!gameObject.active || !enabled) return;
         if (evt == POINTER_INFO.INPUT_EVENT.TAP) Value = true;
-        EZInputDelegate handlers = inputDelegate;
-        var ptr = new POINTER_INFO { evt = evt };
-        if (handlers != null) handlers(ref ptr);
     }
 }

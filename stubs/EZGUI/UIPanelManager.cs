@@ -3,10 +3,8 @@ using UnityEngine;
 
 public class UIPanelManager : MonoBehaviour
 {
-    GameObject current;
-
     // The panel last brought in and not dismissed since (null when none).
-    public GameObject CurrentPanel { get { return current; } }
+    GameObject current;
 
     // Shows the child panel of that name with its subtree; nested panel managers keep their other panels hidden.
     public void BringIn(string panelObjectName)
