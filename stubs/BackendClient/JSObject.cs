@@ -66,10 +66,6 @@ namespace BelvaviaUnityClient.Internal {
 				if (kind == JsonValueKind.Number) return double.Parse(text, inv) != 0;
 			} else if (kind == JsonValueKind.Number || kind == JsonValueKind.String) {
 				if (t == typeof(int)) return int.TryParse(text, NumberStyles.Integer, inv, out int i) ? i : checked((int)double.Parse(text, inv));
-				if (t == typeof(long)) return long.TryParse(text, NumberStyles.Integer, inv, out long l) ? l : checked((long)double.Parse(text, inv));
-				if (t == typeof(float)) return float.Parse(text, NumberStyles.Float, inv);
-				if (t == typeof(double)) return double.Parse(text, NumberStyles.Float, inv);
-				if (t == typeof(DateTime) && kind == JsonValueKind.String) return DateTime.Parse(text, inv, DateTimeStyles.RoundtripKind);
 			}
 			throw new InvalidCastException("JSObject.Get<" + t.Name + ">('" + key + "'): cannot read " + n.ToJsonString());
 		}

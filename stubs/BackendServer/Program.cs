@@ -31,8 +31,8 @@ static class Program {
 		int status = 500;
 		string body, note;
 		NameValueCollection form = new NameValueCollection();
+		HttpListenerRequest req = ctx.Request;
 		try {
-			HttpListenerRequest req = ctx.Request;
 			form.Add(req.QueryString);
 			if (req.HasEntityBody) {
 				using var reader = new StreamReader(req.InputStream, req.ContentEncoding ?? Encoding.UTF8);
@@ -45,8 +45,7 @@ static class Program {
 			body = Error("server_error", e.Message).ToJsonString();
 			note = "exception " + e.GetType().Name;
 		}
-		var r = ctx.Request;
-		Console.WriteLine(r.HttpMethod + " " + r.Url.AbsolutePath + " "
+		Console.WriteLine(req.HttpMethod + " " + req.Url.AbsolutePath + " "
 			+ string.Join("&", Pairs(form).Select(p => p.Key + "=" + p.Value)) + " -> " + status + " " + note);
 		try {
 			byte[] bytes = Encoding.UTF8.GetBytes(body);

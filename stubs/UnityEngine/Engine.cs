@@ -38,7 +38,7 @@ namespace UnityEngine
             {
                 List<Component> list = deferredAwake;
                 deferredAwake = null;
-                foreach (Component c in list) if (!c.destroyed && c.owner.Live && !c.awoken) Awaken(c);
+                foreach (Component c in list) Awaken(c);
             }
         }
 
@@ -153,15 +153,16 @@ namespace UnityEngine
             MethodInfo m = Message(c.GetType(), message, args.Length);
             if (m == null) return;
             object[] callArgs = m.GetParameters().Length == args.Length ? args : new object[0];
-            object result = Invoke(c, m, callArgs);
-            if (result is IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
+            Invoke(c, m, callArgs);
         }
 
-        internal static object Invoke(object target, MethodInfo m, object[] args)
+        // A method that returns an IEnumerator runs on as a coroutine.
+        internal static void Invoke(Component c, MethodInfo m, object[] args)
         {
-            try { return m.Invoke(target, args); }
+            object result = null;
+            try { result = m.Invoke(c, args); }
             catch (TargetInvocationException e) { LogException(e.InnerException ?? e); }
-            return null;
+            if (result is IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
         }
 
         internal static void LogException(Exception e)
@@ -176,29 +177,20 @@ namespace UnityEngine
             catch (Exception e) { LogException(e); }
         }
 
-        // Awake and OnEnable for a new component, or later when its object becomes active.
+        // Awake and OnEnable for a new component, or later when its object becomes active; once.
         internal static void Awaken(Component c)
         {
-            if (!c.owner.Live) return;
+            if (c.awoken || c.destroyed || !c.owner.Live) return;
             if (deferredAwake != null) { deferredAwake.Add(c); return; }
             c.awoken = true;
             Send(c, "Awake");
-            if (c.SelfEnabled && c.owner.Live && !c.destroyed) { c.enabledSent = true; Send(c, "OnEnable"); }
+            if (c.SelfEnabled && c.owner.Live && !c.destroyed) SetEnabled(c, true);
         }
 
         internal static void AwakeHierarchy(GameObject root)
         {
             if (root.isAsset) return;
-            var all = new List<GameObject>();
-            Collect(root, all);
-            foreach (GameObject go in all)
-                foreach (Component c in go.components.ToArray()) Awaken(c);
-        }
-
-        static void Collect(GameObject go, List<GameObject> all)
-        {
-            all.Add(go);
-            foreach (Transform t in go.transform.children) Collect(t.gameObject, all);
+            foreach (Component c in root.GetComponentsInChildren(typeof(Component), true)) Awaken(c);
         }
 
         internal static void Activate(GameObject go)
@@ -206,21 +198,21 @@ namespace UnityEngine
             foreach (Component c in go.components.ToArray())
             {
                 if (!c.awoken) Awaken(c);
-                else if (c.SelfEnabled && !c.enabledSent) { c.enabledSent = true; Send(c, "OnEnable"); }
+                else if (c.SelfEnabled) SetEnabled(c, true);
             }
         }
 
         internal static void Deactivate(GameObject go)
         {
-            foreach (Component c in go.components.ToArray())
-                if (c.enabledSent) { c.enabledSent = false; Send(c, "OnDisable"); }
+            foreach (Component c in go.components.ToArray()) SetEnabled(c, false);
             foreach (Coroutine co in coroutines) if (co.owner.owner == go) co.done = true;
         }
 
-        internal static void SetEnabled(Behaviour b, bool value)
+        // OnEnable or OnDisable, when the component's state changes.
+        internal static void SetEnabled(Component c, bool value)
         {
-            if (value && !b.enabledSent) { b.enabledSent = true; Send(b, "OnEnable"); }
-            else if (!value && b.enabledSent) { b.enabledSent = false; Send(b, "OnDisable"); }
+            if (value && !c.enabledSent) { c.enabledSent = true; Send(c, "OnEnable"); }
+            else if (!value && c.enabledSent) { c.enabledSent = false; Send(c, "OnDisable"); }
         }
 
         // A coroutine runs at once up to its first yield, then once a frame after Update.
@@ -286,7 +278,7 @@ namespace UnityEngine
         static void DestroyComponent(Component c)
         {
             if (c.destroyed) return;
-            if (c.enabledSent) { c.enabledSent = false; Send(c, "OnDisable"); }
+            SetEnabled(c, false);
             if (c.awoken) Send(c, "OnDestroy");
             foreach (Coroutine co in coroutines) if (co.owner == c) co.done = true;
             if (!(c is Transform)) c.owner.components.Remove(c);

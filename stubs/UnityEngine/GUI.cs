@@ -85,6 +85,5 @@ namespace UnityEngine
         public GUIStyle box { get; set; } = new GUIStyle();
         public GUIStyle button { get; set; } = new GUIStyle();
         public GUIStyle label { get; set; } = new GUIStyle();
-        public GUIStyle textField { get; set; } = new GUIStyle();
     }
 }

@@ -86,9 +86,7 @@ namespace UnityEngine
         {
             var found = new List<Component>();
             Collect(type, includeInactive, found);
-            Array result = Array.CreateInstance(type, found.Count);
-            for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
-            return (Component[])result;
+            return (Component[])TypedArray(type, found);
         }
 
         public T[] GetComponentsInChildren<T>() where T : Component { return (T[])GetComponentsInChildren(typeof(T), false); }

@@ -43,7 +43,6 @@ namespace UnityEngine
     public class BitStream
     {
         public bool isWriting;
-        public bool isReading { get { return !isWriting; } }
         public void Serialize(ref float value) { }
     }
 
@@ -55,9 +54,10 @@ namespace UnityEngine
 
         public static NetworkView Find(NetworkViewID viewID)
         {
+            if (viewID == NetworkViewID.unassigned) return null;
             foreach (GameObject go in Engine.SceneObjects())
                 foreach (Component c in go.components)
-                    if (c is NetworkView v && v.viewID == viewID && viewID != NetworkViewID.unassigned) return v;
+                    if (c is NetworkView v && v.viewID == viewID) return v;
             return null;
         }
 
@@ -80,8 +80,7 @@ namespace UnityEngine
                     MethodInfo m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                         .FirstOrDefault(x => x.Name == name && x.GetCustomAttribute<RPC>() != null);
                     if (m == null) continue;
-                    object result = Engine.Invoke(c, m, args);
-                    if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
+                    Engine.Invoke(c, m, args);
                     break;
                 }
         }

@@ -56,11 +56,17 @@ namespace UnityEngine
                 if (!go.active) continue;
                 if (type == typeof(GameObject)) { found.Add(go); continue; }
                 foreach (Component c in go.components)
-                    if (type.IsInstanceOfType(c) && !(c is Behaviour b && !b.enabled)) found.Add(c);
+                    if (type.IsInstanceOfType(c) && c.SelfEnabled) found.Add(c);
             }
-            Array result = Array.CreateInstance(type, found.Count);
-            for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
-            return (Object[])result;
+            return (Object[])TypedArray(type, found);
+        }
+
+        // An array of the asked-for element type, as Unity returns them (callers cast it to T[]).
+        internal static Array TypedArray(Type type, IList items)
+        {
+            Array result = Array.CreateInstance(type, items.Count);
+            items.CopyTo(result, 0);
+            return result;
         }
 
         public static Object Instantiate(Object original)
@@ -181,7 +187,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent) { }
     }
 }

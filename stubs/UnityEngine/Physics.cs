@@ -109,11 +109,6 @@ namespace UnityEngine
             return m;
         }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
-        {
-            ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
-        }
-
         static List<Collider> Active()
         {
             var list = new List<Collider>();

@@ -136,7 +136,6 @@ namespace UnityEngine
         public bool emit { get; set; } = true;
         public float minEmission { get; set; } = 50f;
         public float maxEmission { get; set; } = 50f;
-        public float minEnergy { get; set; } = 3f;
         public float maxEnergy { get; set; } = 3f;
         public Vector3 rndVelocity { get; set; }
         public Particle[] particles
@@ -160,9 +159,8 @@ namespace UnityEngine
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 
-    // Only yielded in dead code; the frame loop waits on isDone, which is always true.
+    // Only yielded in dead code (AyUtil.SendWWW, which nothing calls).
     public sealed class WWW
     {
-        public bool isDone { get { return true; } }
     }
 }

@@ -106,7 +106,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
@@ -168,12 +167,12 @@ namespace UnityEngine
         {
             get
             {
-                string path = Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
-                if (values != null && path == file) return values;
-                file = path;
+                // Read once: Reload (on Engine.Reset) makes the next read take the data folder again.
+                if (values != null) return values;
+                file = Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
                 values = new Dictionary<string, object>();
-                if (File.Exists(path))
-                    foreach (string line in File.ReadAllLines(path))
+                if (File.Exists(file))
+                    foreach (string line in File.ReadAllLines(file))
                     {
                         string[] parts = line.Split('\t');
                         if (parts.Length != 3) continue;
@@ -188,7 +187,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
@@ -197,9 +195,17 @@ namespace UnityEngine
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 
-        public static void SetInt(string key, int value) { Values[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Values[key] = value; Save(); }
-        public static void SetString(string key, string value) { Values[key] = value ?? ""; Save(); }
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static void SetFloat(string key, float value) { Set(key, value); }
+        public static void SetString(string key, string value) { Set(key, value ?? ""); }
+
+        // Written through to the file, unless the value is already stored (some screens set theirs every frame).
+        static void Set(string key, object value)
+        {
+            if (Values.TryGetValue(key, out object old) && old.Equals(value)) return;
+            values[key] = value;
+            Save();
+        }
 
         public static void Save()
         {
