@@ -23,7 +23,7 @@ public class AITests : InGame
 		Tap("BikeRadio0");
 		Engine.Run(1.5f);
 		Taps("Arena1Button", "PowerupPlayButton");
-		BikeScript[] rivals = Rivals();
+		BikeScript[] rivals = Rivals;
 		Assert.Single(rivals);
 		Assert.All(rivals, b => Assert.NotNull(b.GetComponent<AIPlayer3>()));
 		Assert.All(rivals, b => Assert.Null(b.GetComponent<AIPlayer>()));
@@ -48,7 +48,7 @@ public class AITests : InGame
 		// The round is won; in the next one both AIs get weights bred from the pool.
 		Assert.True(Engine.RunUntil(() => GameObject.Find("RoundWinMiddleButton") != null, 10f));
 		Tap("RoundWinMiddleButton");
-		BikeScript[] next = Rivals();
+		BikeScript[] next = Rivals;
 		Assert.Equal(2, next.Length);
 		foreach (BikeScript bike in next)
 		{
@@ -85,12 +85,6 @@ public class AITests : InGame
 		EvolvingBikeBrain again = Turner(true);
 		for (int i = 0; i < 10; i++) BikeEvolver.Register(again, top + 1000f + i);
 		Assert.Contains(Children(20), c => c != "left");
-	}
-
-	static BikeScript[] Rivals()
-	{
-		BikeScript player = GameModerator.GetInstance().firstPlayerInfo.bikeScript;
-		return Object.FindObjectsOfType(typeof(BikeScript)).Cast<BikeScript>().Where(b => b != player).ToArray();
 	}
 
 	static void Wall(BikeScript bike, Vector3 offset, Vector3 size)

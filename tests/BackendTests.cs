@@ -11,33 +11,19 @@ using Xunit;
 
 // Jobs 5 and 23: buying bits with money (store, verification through BackendDispatcher) and the version check at
 // start, against the server stand-in (a child process on a loopback port), a LocalBackend or no server at all.
-public class BackendTests : Fresh, IDisposable
+public class BackendTests : Fresh
 {
 	const string UpdateMessage = "A newer version of lightspeeder is available.  Please update.";
 
-	readonly List<string> log = new List<string>();
 	BackendServer server;
 
-	public BackendTests()
+	public override void Dispose()
 	{
-		Engine.Logged += OnLogged;
-	}
-
-	public new void Dispose()
-	{
-		Engine.Logged -= OnLogged;
 		if (server != null) server.Dispose();
-		Environment.SetEnvironmentVariable("BACKEND_URL", null);
 		base.Dispose();
 	}
 
-	void OnLogged(string message, LogType type) { lock (log) log.Add(message); }
-
-	bool Logged(string part) { lock (log) return log.Any(line => line.Contains(part)); }
-
-	static LSApplication App { get { return AySingleton<LSApplication>.instance; } }
-
-	static MasterPanelManager Master { get { return (MasterPanelManager)UnityEngine.Object.FindObjectOfType(typeof(MasterPanelManager)); } }
+	bool Logged(string part) { return Log().Any(line => line.Contains(part)); }
 
 	static OkCancelPopup AppPopup { get { return Master.appPopup; } }
 

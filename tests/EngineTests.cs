@@ -109,8 +109,7 @@ public class EngineTests : InGame
 
 	static void StartRound()
 	{
-		Taps("PlayButton", "ChallengeButton", "BikeRadio0");
-		Engine.Run(1.5f);
+		OpenArenaSelection();
 		Taps("Arena1Button", "PowerupPlayButton");
 	}
 

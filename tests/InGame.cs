@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -7,7 +8,6 @@ public abstract class InGame : Fresh
 {
 	protected InGame()
 	{
-		Environment.SetEnvironmentVariable("BACKEND_URL", "http://127.0.0.1:9");
 		ForgetSavedState();
 		Host.Game.Start(false);
 	}
@@ -20,19 +20,33 @@ public abstract class InGame : Fresh
 				if (f.FieldType == typeof(Purchasables)) f.SetValue(null, null);
 	}
 
-	protected static LSApplication App { get { return AySingleton<LSApplication>.instance; } }
-
 	protected static void Tap(string name) { Host.Game.Tap(name); }
 
-	protected static MasterPanelManager.Panel Panel
-	{
-		get { return ((MasterPanelManager)UnityEngine.Object.FindObjectOfType(typeof(MasterPanelManager))).GetPanel(); }
-	}
+	protected static MasterPanelManager.Panel Panel { get { return Master.GetPanel(); } }
 
 	protected static void Taps(params string[] names)
 	{
 		foreach (string name in names) Tap(name);
 	}
+
+	// Challenge mode with that bike: the arena screen, once the bike screen has moved on.
+	protected static void OpenArenaSelection(string bike = "BikeRadio0")
+	{
+		Taps("PlayButton", "ChallengeButton", bike);
+		Engine.Run(1.5f);
+	}
+
+	protected static GameModerator Mod { get { return GameModerator.GetInstance(); } }
+	protected static BikeScript Player { get { return Mod.firstPlayerInfo.bikeScript; } }
+
+	// Every bike in the game but the first player's.
+	protected static BikeScript[] Rivals
+	{
+		get { return UnityEngine.Object.FindObjectsOfType(typeof(BikeScript)).Cast<BikeScript>().Where(b => b != Player).ToArray(); }
+	}
+
+	// The text of the named label.
+	protected static string Text(string name) { return GameObject.Find(name).GetComponent<SpriteText>().Text; }
 
 	// Quits as the host does and starts the game again on the same data folder.
 	protected static void Restart()

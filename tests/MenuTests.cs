@@ -108,8 +108,7 @@ public class MenuTests : InGame
 	[Fact]
 	public void AnOwnedBikeSetsThePlayersColourAndALockedArenaIsRefused()
 	{
-		Taps("PlayButton", "ChallengeButton", "BikeRadio0");
-		Engine.Run(1.5f);
+		OpenArenaSelection();
 		Assert.Equal(MasterPanelManager.Panel.ARENA_SELECT, Panel);
 		Assert.Equal("Blue", AySingleton<GameMode>.instance.firstPlayer.color);
 		Tap("Arena5Button");

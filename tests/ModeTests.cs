@@ -7,8 +7,6 @@ using Xunit;
 // putting the AI bikes inside an arena wall and lost by putting the player there.
 public class ModeTests : InGame
 {
-	static GameModerator Mod { get { return GameModerator.GetInstance(); } }
-
 	static TelvetroGameMode Mode { get { return (TelvetroGameMode)AySingleton<GameMode>.instance; } }
 
 	static ResultsScreenPanelManager Results
@@ -17,8 +15,6 @@ public class ModeTests : InGame
 	}
 
 	static BikeScript[] Bikes { get { return (BikeScript[])Object.FindObjectsOfType(typeof(BikeScript)); } }
-
-	static string Text(string name) { return GameObject.Find(name).GetComponent<SpriteText>().Text; }
 
 	// Runs until the round's countdown is over.
 	static void StartRound()
@@ -55,7 +51,7 @@ public class ModeTests : InGame
 	static ResultsScreenPanelManager.Panel LoseRound()
 	{
 		StartRound();
-		IntoWall(Mod.firstPlayerInfo.bikeScript);
+		IntoWall(Player);
 		return Result();
 	}
 
@@ -77,8 +73,7 @@ public class ModeTests : InGame
 	[Fact]
 	public void TutorialStepsFollowTheRightActionsToTutorialComplete()
 	{
-		Taps("PlayButton", "ChallengeButton", "BikeNextButton");
-		Engine.Run(1.5f);
+		OpenArenaSelection("BikeNextButton");
 		Taps("Arena0Button", "PowerupPlayButton");
 		StartRound();
 		TutorialMessageBox box = (TutorialMessageBox)Object.FindObjectOfType(typeof(TutorialMessageBox));
@@ -88,7 +83,7 @@ public class ModeTests : InGame
 		Assert.Equal("Turn right", box.msgBox.Text);
 		Taps("RightButton", "LeftButton", "JumpButton");
 		Assert.Equal("Pick up a powerup\non the map", box.msgBox.Text);
-		BikeScript player = Mod.firstPlayerInfo.bikeScript;
+		BikeScript player = Player;
 		Assert.True(Engine.RunUntil(() => player.powerups.hasPowerup(0), 5f));
 		Tap("Powerup0Button");
 		Assert.True(Engine.RunUntil(() => Bikes.Length == 2, 5f));
@@ -100,8 +95,7 @@ public class ModeTests : InGame
 	// Level 1 is the first odd level: its first clear earns the bonus round.
 	static void PlayLevel1()
 	{
-		Taps("PlayButton", "ChallengeButton", "BikeNextButton");
-		Engine.Run(1.5f);
+		OpenArenaSelection("BikeNextButton");
 		Taps("Arena1Button", "PowerupPlayButton");
 	}
 
@@ -121,7 +115,7 @@ public class ModeTests : InGame
 		Assert.IsType<BonusGameRules>(Mode.GetCurrentRules());
 		Assert.Equal(2, Bikes.Length);
 		int bits = App.purchases.bits.val;
-		BikeScript player = Mod.firstPlayerInfo.bikeScript;
+		BikeScript player = Player;
 		GameObject[] coins = GameObject.FindGameObjectsWithTag("Coin");
 		Assert.Equal(8, coins.Length);
 		foreach (GameObject coin in coins)
@@ -142,8 +136,7 @@ public class ModeTests : InGame
 	[Fact]
 	public void ABonusRoundEndsWhenThePlayerDiesAndStillPaysTheTimeBits()
 	{
-		Taps("PlayButton", "ChallengeButton", "BikeNextButton");
-		Engine.Run(1.5f);
+		OpenArenaSelection("BikeNextButton");
 		Tap("Arena1Button");
 		Mode.bonusRoundNext = true;
 		Tap("PowerupPlayButton");
@@ -230,7 +223,7 @@ public class ModeTests : InGame
 		BikeScript p1 = Bikes.Single(b => b.GetComponent<P1Control>() != null);
 		BikeScript p2 = Bikes.Single(b => b.GetComponent<P2Control>() != null);
 		Assert.Equal(3, Bikes.Length);
-		Assert.Same(p1, Mod.firstPlayerInfo.bikeScript);
+		Assert.Same(p1, Player);
 		Assert.Equal(0.5f, p1.bikeCam.rect.y);
 		Assert.Equal(0f, p2.bikeCam.rect.y);
 

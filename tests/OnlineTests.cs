@@ -1,34 +1,17 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // Jobs 26 and 27: the online menu, the lobby and the hosted match, started as `dotnet run --project host -- online`.
-public class OnlineTests : Fresh, IDisposable
+public class OnlineTests : Fresh
 {
-	readonly List<string> log = new List<string>();
-
 	public OnlineTests()
 	{
-		Environment.SetEnvironmentVariable("BACKEND_URL", "http://127.0.0.1:9");
-		Engine.Logged += Record;
 		Host.Game.Start(true);
 	}
 
-	void Record(string message, LogType type) { log.Add(message); }
-
-	public new void Dispose()
-	{
-		Engine.Logged -= Record;
-		base.Dispose();
-	}
-
-	static void Gui(string label)
-	{
-		Engine.PressGUIButton(label);
-		Engine.Run(0.5f);
-	}
+	// The host's command: the button, then half a second of frames.
+	static void Gui(string label) { Host.Commands.Run("gui " + label); }
 
 	// Name, colour and jump on the online menu, then Host (its button waits for the select sound).
 	static void HostAs(string name)
@@ -93,7 +76,7 @@ public class OnlineTests : Fresh, IDisposable
 		Assert.True(Engine.RunUntil(() => round.bikesLeft.Count <= 1, 120f));
 		Assert.Single(round.bikesLeft);
 		Engine.Step();
-		Assert.Contains("Online Game moderator: Game Over Event", log);
+		Assert.Contains("Online Game moderator: Game Over Event", Log());
 		// NetworkGameOverEvent ended the round: the match clock stops.
 		float matchTime = round.timeOfMatch;
 		Engine.Run(0.5f);
@@ -115,6 +98,6 @@ public class OnlineTests : Fresh, IDisposable
 
 		string[] names = LobbySlots().Select(p => p.playerName).OrderBy(n => n).ToArray();
 		Assert.Equal(new[] { "Alice", "Bob", "Carol", "Dave" }, names);
-		Assert.Contains("Player attempted to add, no more slots left???!!!", log);
+		Assert.Contains("Player attempted to add, no more slots left???!!!", Log());
 	}
 }

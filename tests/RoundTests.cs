@@ -1,52 +1,18 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // Jobs 10-15, 22 and 25: a challenge round from the powerup screen's play button to its result, and what the round
 // rests on. Bikes and walls are placed through their transforms where a test needs a crash at a given moment.
-public class RoundTests : InGame, IDisposable
+public class RoundTests : InGame
 {
-	readonly List<string> exceptions = new List<string>();
-
-	public RoundTests()
-	{
-		Engine.Logged += Collect;
-	}
-
-	void Collect(string message, LogType type)
-	{
-		if (type == LogType.Exception) exceptions.Add(message);
-	}
-
-	public new void Dispose()
-	{
-		Engine.Logged -= Collect;
-		base.Dispose();
-	}
-
-	static GameModerator Mod { get { return GameModerator.GetInstance(); } }
-	static BikeScript Player { get { return Mod.firstPlayerInfo.bikeScript; } }
 	static ChallengeLevelProgression Progression { get { return ((ChallengeGameMode)AySingleton<GameMode>.instance).challengeProgression; } }
 	static ResultsScreenPanelManager.Panel Result { get { return Mod.panelManager.GetPanel(); } }
-
-	static BikeScript[] Rivals
-	{
-		get { return UnityEngine.Object.FindObjectsOfType(typeof(BikeScript)).Cast<BikeScript>().Where(b => b != Player).ToArray(); }
-	}
-
-	static string Shown(string name)
-	{
-		return GameObject.Find(name).GetComponent<SpriteText>().Text;
-	}
 
 	// Challenge mode with the first bike on the given arena (level 1 unless said), then play: runs until the loader has
 	// handed the round to the moderator (the countdown is running).
 	static void ReachRound(int arena = 1)
 	{
-		Taps("PlayButton", "ChallengeButton", "BikeRadio0");
-		Engine.Run(1.5f);
+		OpenArenaSelection();
 		Taps("Arena" + arena + "Button", "PowerupPlayButton");
 		NextRoundStarts();
 	}
@@ -135,11 +101,11 @@ public class RoundTests : InGame, IDisposable
 		Assert.True(Engine.RunUntil(() => Result != ResultsScreenPanelManager.Panel.NONE, 15f));
 		Assert.False(Player.IsAlive());
 		Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_LOSE_SCREEN, Result);
-		Assert.Equal("4 lives left", Shown("RoundLoseLives"));
+		Assert.Equal("4 lives left", Text("RoundLoseLives"));
 		int bits = App.purchases.bits.val - 200;
 		Assert.True(bits > 0);
-		Assert.Equal(bits + " bits earned", Shown("RoundLoseBits"));
-		Assert.Empty(exceptions);
+		Assert.Equal(bits + " bits earned", Text("RoundLoseBits"));
+		Assert.Empty(Log(LogType.Exception));
 	}
 
 	// BikeScript: a turn needs some travel since the last one.
@@ -169,7 +135,7 @@ public class RoundTests : InGame, IDisposable
 		Assert.True(Player.jumping);
 		Engine.Run(1f);
 		Assert.False(Player.jumping);
-		Assert.Equal("4", Shown("JumpCooldownText"));
+		Assert.Equal("4", Text("JumpCooldownText"));
 		Host.Game.Send("JumpRightButton", POINTER_INFO.INPUT_EVENT.PRESS);
 		Assert.False(Player.jumping);
 		Engine.Run(4.1f);
@@ -198,14 +164,14 @@ public class RoundTests : InGame, IDisposable
 		NextRoundStarts();
 		WinRound();
 		Assert.Equal(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, Result);
-		Assert.Equal("2 OF 3", Shown("LevelWinInfo3"));
+		Assert.Equal("2 OF 3", Text("LevelWinInfo3"));
 		Tap("LevelWinRightButton");
 		NextRoundStarts();
 		Assert.Equal("the stomp", Mod.arena.arenaName);
 		Assert.Equal(3, Progression.NumOfLives());
 		Restart();
 		Assert.Equal(3, PlayerPrefs.GetInt("ChallengeLastUnlockedLevel"));
-		Assert.Empty(exceptions);
+		Assert.Empty(Log(LogType.Exception));
 	}
 
 	// ChallengeLevelProgression and GameOverScreen.
@@ -244,19 +210,19 @@ public class RoundTests : InGame, IDisposable
 	{
 		ReachRound();
 		BikeScript rival = StillRival();
-		Assert.Equal("0:01", Shown("TimeText"));
-		Assert.Equal("0000", Shown("KillsText"));
+		Assert.Equal("0:01", Text("TimeText"));
+		Assert.Equal("0000", Text("KillsText"));
 		Face(rival, Player.currentWall);
 		PutOn(rival, Player.currentWall);
 		Assert.False(rival.IsAlive());
 		Assert.Equal(1f, Mod.CalculateKillScoreForBike("Blue"));
-		Assert.Equal("kill", Shown("KillMessageText"));
-		Assert.Equal("5000", Shown("KillScoreText"));
+		Assert.Equal("kill", Text("KillMessageText"));
+		Assert.Equal("5000", Text("KillScoreText"));
 		Engine.Run(2f);
-		Assert.Equal("5000", Shown("KillsText"));
+		Assert.Equal("5000", Text("KillsText"));
 		RunToResult();
 		Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, Result);
-		Assert.Empty(exceptions);
+		Assert.Empty(Log(LogType.Exception));
 	}
 
 	// KillTracker: walls seen at a turn and the wall ahead at death are blamed, the victim's own never.
@@ -307,7 +273,7 @@ public class RoundTests : InGame, IDisposable
 		Engine.Run(0.2f);
 		Assert.False(powerups.IsUsingPowerup());
 		Assert.True(Player.IsAlive());
-		Assert.Empty(exceptions);
+		Assert.Empty(Log(LogType.Exception));
 	}
 
 	// EZControl and UsesPowerups: an empty slot fires nothing.
@@ -318,7 +284,7 @@ public class RoundTests : InGame, IDisposable
 		RunCountdown();
 		Tap("Powerup0Button");
 		Assert.False(Player.powerups.IsUsingPowerup());
-		Assert.Empty(exceptions);
+		Assert.Empty(Log(LogType.Exception));
 	}
 
 	static BitsCapsule SpawnedCapsule()
@@ -338,13 +304,13 @@ public class RoundTests : InGame, IDisposable
 		Engine.Run(0.5f);
 		Assert.True(capsule == null);
 		Assert.Equal(1, Player.numCoinsCollected);
-		Assert.Equal("1000", Shown("KillScoreText"));
+		Assert.Equal("1000", Text("KillScoreText"));
 		Crash(Player);
 		RunToResult();
 		int withoutCapsule = RoundScore.BuildScore(Mod.timeOfMatch, 0f, false, 4).CalculateTotal();
 		int bits = Mathf.RoundToInt((withoutCapsule + RoundScore.pointsForBitsPickup) / 1000f);
 		Assert.Equal(200 + bits, App.purchases.bits.val);
-		Assert.Equal(bits + " bits earned", Shown("RoundLoseBits"));
+		Assert.Equal(bits + " bits earned", Text("RoundLoseBits"));
 	}
 
 	// BikeScript: only the first player collects.
@@ -389,7 +355,7 @@ public class RoundTests : InGame, IDisposable
 		Assert.Equal(MasterPanelManager.Panel.MAIN_MENU, Panel);
 		Assert.Null(Mod);
 		Assert.Equal(1f, Time.timeScale);
-		Assert.Empty(exceptions);
+		Assert.Empty(Log(LogType.Exception));
 	}
 
 	// Level 1's three rounds, won one after the other.
@@ -404,30 +370,24 @@ public class RoundTests : InGame, IDisposable
 		Assert.Equal(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN, Result);
 	}
 
-	static void OpenArenaSelection()
-	{
-		Taps("PlayButton", "ChallengeButton", "BikeRadio0");
-		Engine.Run(1.5f);
-	}
-
 	// Job 22.
 	[Fact]
 	public void AWonLevelStoresItsScoreWhichTheArenaButtonShowsWithStars()
 	{
 		OpenArenaSelection();
-		Assert.Equal("", Shown("Arena1Score"));
+		Assert.Equal("", Text("Arena1Score"));
 		Taps("Arena1Button", "PowerupPlayButton");
 		WinLevel1();
-		string score = Shown("LevelWinScore");
+		string score = Text("LevelWinScore");
 		Restart();
 		OpenArenaSelection();
-		Assert.Equal("SCORE: " + score, Shown("Arena1Score"));
+		Assert.Equal("SCORE: " + score, Text("Arena1Score"));
 		int stars = RoundScore.LevelScoreToStarScore(int.Parse(score));
 		Assert.True(stars > 0);
 		for (int i = 0; i < 3; i++)
 			Assert.Equal(i < stars ? UIButton.CONTROL_STATE.DISABLED : UIButton.CONTROL_STATE.NORMAL,
 				GameObject.Find("Arena1Star" + i).GetComponent<UIButton>().controlState);
-		Assert.Empty(exceptions);
+		Assert.Empty(Log(LogType.Exception));
 	}
 
 	// ChHighscores: only a better score replaces the stored one.
@@ -439,10 +399,10 @@ public class RoundTests : InGame, IDisposable
 		AySingleton<ChHighscores>.instance.SubmitNewScore(1, 90000);
 		Taps("Arena1Button", "PowerupPlayButton");
 		WinLevel1();
-		Assert.True(int.Parse(Shown("LevelWinScore")) < 90000);
+		Assert.True(int.Parse(Text("LevelWinScore")) < 90000);
 		Restart();
 		OpenArenaSelection();
-		Assert.Equal("SCORE: 90000", Shown("Arena1Score"));
+		Assert.Equal("SCORE: 90000", Text("Arena1Score"));
 	}
 
 	// Job 25: NormalGameRules choose AIPlayer (not AIPlayer3) with the round's difficulty, easy on level 1.
