@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Host
 {
 	// The typed commands: tap/press/release NAME, key NAME down|up, wait SECONDS, show; gui LABEL and type N TEXT for the
-	// immediate-mode GUI of the online screens; players 2 for a two-player game; newai for AI bikes driven by AIPlayer3.
+	// immediate-mode GUI of the online screens; players 2 for a two-player game.
 	public static class Commands
 	{
 		public static void Run(string line)
@@ -32,7 +32,6 @@ namespace Host
 					Engine.Step();
 					break;
 				case "players": AySingleton<GameMode>.instance.settings.numOfLocalPlayers = int.Parse(arg); break;
-				case "newai": EvolvingAIChallengeMode.Replace(); break;
 				default: Console.WriteLine("unknown command: " + words[0]); break;
 			}
 		}

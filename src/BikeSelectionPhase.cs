@@ -50,10 +50,10 @@ public class BikeSelectionPhase : AyPanel
 
 
     /// <summary>
-    /// Settings are built once, on the first enable where a GameMode exists, and kept after that.
+    /// Settings are built again from the current GameMode on every enable where one exists.
     /// </summary>
     void OnEnable () {
-        if (settings == null && AySingleton<GameMode>.instance != null) {
+        if (AySingleton<GameMode>.instance != null) {
             settings = AySingleton<GameMode>.instance.BuildBikeSelectionSettings();
         }
     }

@@ -117,7 +117,14 @@ public class LSApplication : AySingleton<LSApplication>
 			settings.okCallback = Application.Quit;
 			settings.cancelCallback = Application.Quit;
 		}
-		FindPanelManager().appPopup.Popup(settings);
+		MasterPanelManager manager = FindPanelManager();
+		// A scene without a panel manager (the online scenes) has no popup to show it in.
+		if (manager == null)
+		{
+			Debug.Log(msg);
+			return;
+		}
+		manager.appPopup.Popup(settings);
 	}
 
 	void OnApplicationQuit()

@@ -42,7 +42,7 @@ public class OnlineHelper : AySingleton<OnlineHelper> {
 				Debug.Log("Server closed connection");
 			}
 			Application.LoadLevel(Constants.OnlineMenu);
-			Destroy(this);
+			Destroy(gameObject);
 		}
 	}
 	

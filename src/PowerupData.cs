@@ -132,9 +132,9 @@ public class PowerupData : MonoBehaviour {
 			Vector3 bikeLeftDir = bikeScript.BikeLeftDirection();
 			Vector3 bikeFwdDir = bikeScript.BikeForwardDirection();
 
-			// The volley starts at this data object's position, not the bike's, three units ahead
-			// along the bike's forward direction and one unit up.
-			Vector3 origin = gameObject.transform.position + Vector3.up + bikeFwdDir * 3.0f;
+			// The volley starts at the bike's position, three units ahead along the bike's forward
+			// direction and one unit up.
+			Vector3 origin = bikeScript.transform.position + Vector3.up + bikeFwdDir * 3.0f;
             
 			MissileProjectile script = null;
 			// Seven missiles spaced 1.2 units apart sideways, from -3.6 to +3.6, each fired at 30

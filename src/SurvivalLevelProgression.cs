@@ -7,6 +7,8 @@ public class SurvivalLevelProgression : LevelProgression
     /// </summary>
     int numberOfWinsForLevel = 0;
     public float totalScoreTime = 0;
+    // The time of the last level won, kept for its screen after totalScoreTime starts again.
+    float levelTime = 0;
     public int playerLifes = 2, enemyLifes = 2;
     int tournamentScore = 0;
     int endRoundIndex = 0;
@@ -87,6 +89,7 @@ public class SurvivalLevelProgression : LevelProgression
 
 			// won level
             if (numberOfWinsForLevel == 2) {
+                levelTime = totalScoreTime;
                 totalScoreTime = 0;
                 numberOfWinsForLevel = 0;
 
@@ -167,11 +170,12 @@ public class SurvivalLevelProgression : LevelProgression
 		panelManager = GameModerator.GetInstance().panelManager;
         ChallengeWinScreen.HUDSettings settings = new ChallengeWinScreen.HUDSettings();
         bool gameOver = theOutcome == Outcome.GAME_LOST || theOutcome == Outcome.GAME_WON;
+        bool levelDone = theOutcome == Outcome.LEVEL_WON || theOutcome == Outcome.GAME_WON;
 
         settings.topGraphicButton.active = true;
         settings.topGraphicButton.message = tournamentScore.ToString();
         settings.middleButton.active = true;
-        settings.middleButton.message = ((int)totalScoreTime).ToString();
+        settings.middleButton.message = ((int)(levelDone ? levelTime : totalScoreTime)).ToString();
         settings.livesText.active = true;
         // ProcessOutcome has already given a lost game its lives back.
         settings.livesText.message = (theOutcome == Outcome.GAME_LOST ? 0 : playerLifes).ToString() + " OF 2";
@@ -196,6 +200,11 @@ public class SurvivalLevelProgression : LevelProgression
         LevelWinScreen levelWinScreen = panelManager.GetPanelScript<LevelWinScreen>(ResultsScreenPanelManager.Panel.SURVIVAL_LEVELWIN_SCREEN);
         levelWinScreen.ActivateScreen(settings, screenSettings);
         panelManager.SetPanel(ResultsScreenPanelManager.Panel.SURVIVAL_LEVELWIN_SCREEN);
+
+        // As in the challenge, only level and game wins save the bits the rounds added.
+        if (levelDone) {
+            AySingleton<LSApplication>.instance.purchases.Save();
+        }
     }
 
     void NextRound()

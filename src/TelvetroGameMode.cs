@@ -54,6 +54,11 @@ public class TelvetroGameMode : GameMode
 
 			panelManager.GetPanelScript<RoundScreen>(panel).ActivateScreen(settings);
 			panelManager.SetPanel(panel);
+			// As in the challenge, only a win saves the bits the round added.
+			if (won)
+			{
+				AySingleton<LSApplication>.instance.purchases.Save();
+			}
 		}
 	}
 

@@ -5,11 +5,12 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Job 25 with the evolving AI: AIPlayer3 bikes driven by EvolvingBikeBrain, and BikeEvolver's pool of brains.
-public class AITests : InGame
+// Job 25 with the evolving AI: AIPlayer3 bikes driven by EvolvingBikeBrain, and BikeEvolver's pool of brains. The game
+// gives them to the AI bikes of the online match, started as `dotnet run --project host -- online`.
+public class AITests : Fresh
 {
 	[Fact]
-	public void AnAIThatDiesOnAWallRegistersItsBrainAndTheNextAIsBreedFromThePool()
+	public void AnAIThatDiesOnAWallRegistersItsBrainAndTheNextMatchsAIsBreedFromThePool()
 	{
 		// BikeEvolver keeps its pool for the life of the process: empty it, then five plain brains and the AI that dies
 		// make the six that switch it from random weights to breeding.
@@ -18,21 +19,21 @@ public class AITests : InGame
 		float[] plain = Enumerable.Repeat(0.75f, 42).ToArray();
 		for (int i = 0; i < 5; i++) BikeEvolver.Register(new EvolvingBikeBrain(plain), 0f);
 
-		Taps("PlayButton", "ChallengeButton");
-		Host.EvolvingAIChallengeMode.Replace();
-		Tap("BikeRadio0");
-		Engine.Run(1.5f);
-		Taps("Arena1Button", "PowerupPlayButton");
-		BikeScript[] rivals = Rivals;
-		Assert.Single(rivals);
-		Assert.All(rivals, b => Assert.NotNull(b.GetComponent<AIPlayer3>()));
-		Assert.All(rivals, b => Assert.Null(b.GetComponent<AIPlayer>()));
+		Host.Game.Start(true);
+		OnlineTests.HostAs("Alice");
+		Host.Commands.Run("gui Start");
+		Assert.True(Engine.RunUntil(() => Application.loadedLevel == Constants.GameScene && GameModerator.GetInstance() != null
+			&& GameModerator.GetInstance().bikesLeft.Count == 4, 3f));
+		GameModerator match = GameModerator.GetInstance();
+		BikeScript[] ais = AIs();
+		Assert.Equal(3, ais.Length);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(AIPlayer)));
 
-		BikeScript ai = rivals[0];
-		Quaternion heading = ai.transform.rotation;
-		Assert.True(Engine.RunUntil(() => ai.transform.rotation != heading, 10f), "the AI never turned");
-		Engine.Run(1f);
-		Assert.True(ai.IsAlive());
+		// The first AI to turn away from where it started.
+		Quaternion[] headings = ais.Select(b => b.transform.rotation).ToArray();
+		BikeScript ai = null;
+		Assert.True(Engine.RunUntil(() => (ai = ais.Where((b, i) => b.IsAlive() && b.transform.rotation != headings[i]).FirstOrDefault()) != null, 10f),
+			"no AI turned");
 
 		// Boxed in by finished bike walls (layer 8): one across its path, one close on either side.
 		Wall(ai, new Vector3(0f, 0f, 3f), new Vector3(30f, 6f, 1f));
@@ -41,28 +42,30 @@ public class AITests : InGame
 		Assert.True(Engine.RunUntil(() => !ai.IsAlive(), 2f), "the AI got out");
 
 		EvolvingBikeBrain brain = BrainOf(ai);
-		Assert.Equal(6, pool.Count);
-		Assert.Same(brain, Field(pool[0], "brain"));
-		Assert.True((float)Field(pool[0], "fitness") > 1f);
+		object entry = Assert.Single(pool.Cast<object>(), e => Field(e, "brain") == brain);
+		Assert.True((float)Field(entry, "fitness") > 1f);
 
-		// The round is won; in the next one both AIs get weights bred from the pool.
-		Assert.True(Engine.RunUntil(() => GameObject.Find("RoundWinMiddleButton") != null, 10f));
-		Tap("RoundWinMiddleButton");
-		BikeScript[] next = Rivals;
-		Assert.Equal(2, next.Length);
-		foreach (BikeScript bike in next)
+		// The match runs to a winner and restarts; the new AIs get weights bred from the pool.
+		Assert.True(Engine.RunUntil(() => GameModerator.GetInstance() != null && GameModerator.GetInstance() != match
+			&& GameModerator.GetInstance().bikesLeft.Count == 4, 125f));
+		List<IList<float>> parents = pool.Cast<object>().Select(e => Weights((EvolvingBikeBrain)Field(e, "brain"))).ToList();
+		foreach (BikeScript bike in AIs())
 		{
 			IList<float> child = Weights(BrainOf(bike));
-			IList<float> parent = Weights(brain);
 			int inherited = 0;
 			for (int i = 0; i < child.Count; i++)
 			{
-				if (child[i] == parent[i] || child[i] == plain[i]) inherited++;
+				if (parents.Any(p => child[i] == p[i])) inherited++;
 				// A mutation moves a weight by at most 0.3.
-				Assert.True(Mathf.Abs(child[i] - parent[i]) <= 0.3001f || Mathf.Abs(child[i] - plain[i]) <= 0.3001f);
+				Assert.Contains(parents, p => Mathf.Abs(child[i] - p[i]) <= 0.3001f);
 			}
 			Assert.True(inherited > child.Count / 2);
 		}
+	}
+
+	static BikeScript[] AIs()
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(AIPlayer3)).Cast<AIPlayer3>().Select(a => a.GetComponent<BikeScript>()).ToArray();
 	}
 
 	[Fact]

@@ -55,10 +55,11 @@ public class ModeTests : InGame
 		return Result();
 	}
 
+	// Chosen after going back from the challenge's bike screen, whose next panel was the arena screen.
 	[Fact]
-	public void QuickPlayIsOneRoundAgainstAnAIThenBackToTheMenu()
+	public void QuickPlayIsOneRoundAgainstAnAIWhoseWinSavesTheBitsThenBackToTheMenu()
 	{
-		Taps("PlayButton", "QuickPlayButton");
+		Taps("PlayButton", "ChallengeButton", "BikeBackButton", "QuickPlayButton");
 		Assert.Equal(GameMode.Name.QUICK_PLAY, Mode.GetGameModeName());
 		Assert.Equal(MasterPanelManager.Panel.BIKE_SELECTION, Panel);
 		Tap("BikeNextButton");
@@ -66,8 +67,12 @@ public class ModeTests : InGame
 		Assert.Equal(2, Bikes.Length);
 		Assert.Equal(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN, WinRound());
 		Assert.Equal("You\nwin", Text("RoundWinTitle"));
+		int bits = App.purchases.bits.val;
+		Assert.True(bits > 200);
 		Tap("RoundWinMiddleButton");
 		Assert.Equal(MasterPanelManager.Panel.MAIN_MENU, Panel);
+		Restart();
+		Assert.Equal(bits, App.purchases.bits.val);
 	}
 
 	[Fact]
@@ -185,6 +190,8 @@ public class ModeTests : InGame
 		Tap("SurvivalWinRightButton");
 		Assert.Equal(ResultsScreenPanelManager.Panel.SURVIVAL_LEVELWIN_SCREEN, WinRound());
 		Assert.Equal("Level\ncomplete", Text("SurvivalWinTitle"));
+		// The time the level took.
+		Assert.True(int.Parse(Text("SurvivalWinScore")) > 0);
 		Assert.True(PlayerPrefs.GetInt("0LevelScore") > 0);
 		Assert.Equal(2, Mode.progression.CurrentLevelNumber());
 		Tap("SurvivalWinRightButton");

@@ -14,7 +14,7 @@ public class OnlineTests : Fresh
 	static void Gui(string label) { Host.Commands.Run("gui " + label); }
 
 	// Name, colour and jump on the online menu, then Host (its button waits for the select sound).
-	static void HostAs(string name)
+	internal static void HostAs(string name)
 	{
 		Engine.TypeGUIText(2, name);
 		Engine.TypeGUIText(1, "Night Race");

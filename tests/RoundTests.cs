@@ -273,6 +273,13 @@ public class RoundTests : InGame
 		Engine.Run(0.2f);
 		Assert.False(powerups.IsUsingPowerup());
 		Assert.True(Player.IsAlive());
+
+		// The missiles' volley starts just ahead of the bike that fires it.
+		powerups.acceptPowerUp(GameObjectFactory.instance.GetDataFor(PowerupType.Missile));
+		Host.Game.Send("Powerup0Button", POINTER_INFO.INPUT_EVENT.PRESS);
+		UnityEngine.Object[] missiles = UnityEngine.Object.FindObjectsOfType(typeof(MissileProjectile));
+		Assert.Equal(7, missiles.Length);
+		Assert.All(missiles, m => Assert.True(Vector3.Distance(((MissileProjectile)m).transform.position, Player.transform.position) < 5f));
 		Assert.Empty(Log(LogType.Exception));
 	}
 
