@@ -108,6 +108,13 @@ public class LSApplication : AySingleton<LSApplication>
 
 	void OnOldVersion(string msg, bool forceShutdown)
 	{
+		MasterPanelManager manager = FindPanelManager();
+		// A scene without a panel manager (the online scenes) has no popup to show it in.
+		if (manager == null)
+		{
+			Debug.Log(msg);
+			return;
+		}
 		OkCancelPopup.Settings settings = new OkCancelPopup.Settings();
 		settings.mainMessage = msg;
 		settings.okMessage = "OK";
@@ -116,13 +123,6 @@ public class LSApplication : AySingleton<LSApplication>
 		{
 			settings.okCallback = Application.Quit;
 			settings.cancelCallback = Application.Quit;
-		}
-		MasterPanelManager manager = FindPanelManager();
-		// A scene without a panel manager (the online scenes) has no popup to show it in.
-		if (manager == null)
-		{
-			Debug.Log(msg);
-			return;
 		}
 		manager.appPopup.Popup(settings);
 	}

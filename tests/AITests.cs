@@ -20,11 +20,7 @@ public class AITests : Fresh
 		for (int i = 0; i < 5; i++) BikeEvolver.Register(new EvolvingBikeBrain(plain), 0f);
 
 		Host.Game.Start(true);
-		OnlineTests.HostAs("Alice");
-		Host.Commands.Run("gui Start");
-		Assert.True(Engine.RunUntil(() => Application.loadedLevel == Constants.GameScene && GameModerator.GetInstance() != null
-			&& GameModerator.GetInstance().bikesLeft.Count == 4, 3f));
-		GameModerator match = GameModerator.GetInstance();
+		GameModerator match = OnlineTests.StartMatch();
 		BikeScript[] ais = AIs();
 		Assert.Equal(3, ais.Length);
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(AIPlayer)));

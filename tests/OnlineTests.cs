@@ -14,7 +14,7 @@ public class OnlineTests : Fresh
 	static void Gui(string label) { Host.Commands.Run("gui " + label); }
 
 	// Name, colour and jump on the online menu, then Host (its button waits for the select sound).
-	internal static void HostAs(string name)
+	static void HostAs(string name)
 	{
 		Engine.TypeGUIText(2, name);
 		Engine.TypeGUIText(1, "Night Race");
@@ -24,6 +24,16 @@ public class OnlineTests : Fresh
 		Gui("Host");
 		Assert.True(Engine.RunUntil(() => Application.loadedLevel == Constants.OnlineLobby, 3f));
 		Engine.Run(0.5f);
+	}
+
+	// Hosts as Alice and starts the match: the host's bike and three AI bikes in the game scene.
+	internal static GameModerator StartMatch()
+	{
+		HostAs("Alice");
+		Gui("Start");
+		Assert.True(Engine.RunUntil(() => Application.loadedLevel == Constants.GameScene && GameModerator.GetInstance() != null
+			&& GameModerator.GetInstance().bikesLeft.Count == 4, 3f));
+		return GameModerator.GetInstance();
 	}
 
 	static NetworkPlayerInfo[] LobbySlots()
@@ -63,11 +73,7 @@ public class OnlineTests : Fresh
 	[Fact]
 	public void TheHostAloneWithAIBikesPlaysAMatchToAWinnerAndItRestarts()
 	{
-		HostAs("Alice");
-		Gui("Start");
-		Assert.True(Engine.RunUntil(() => Application.loadedLevel == Constants.GameScene && GameModerator.GetInstance() != null
-			&& GameModerator.GetInstance().bikesLeft.Count == 4, 3f));
-		GameModerator round = GameModerator.GetInstance();
+		GameModerator round = StartMatch();
 		Assert.IsType<OnlineGameModerator>(round);
 		// Three AI bikes and the host's, which the host steers.
 		NetworkBikeMarker host = Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(NetworkBikeMarker)).Cast<NetworkBikeMarker>());
