@@ -142,6 +142,13 @@ public class AIPlayer3 : MonoBehaviour
             case EvolvingBikeBrain.AIOrders.MUST_TURN_RIGHT:
                 GoRight(true);
                 break;
+            // Away from what is ahead, to the side with more room.
+            case EvolvingBikeBrain.AIOrders.MUST_TURN_AWAY:
+                if (od.LeftObstacleDistance() > od.RightObstacleDistance())
+                    GoLeft(true);
+                else
+                    GoRight(true);
+                break;
             default:
                 this.brain.Update(aistate);
                 break;
@@ -157,7 +164,7 @@ public class AIPlayer3 : MonoBehaviour
         }
 
         // The brain's own turns happen only in PASSIVE mode. Other orders such as JUST_HAVE_FUN or
-        // MUST_TURN_AWAY neither call brain.Update nor let it act here.
+        // TAKE_ME_TO_THAT neither call brain.Update nor let it act here.
         if (aistate.decisionTime >= responseTime && aistate.orders == EvolvingBikeBrain.AIOrders.PASSIVE)
         {
             bool turnLeft = this.brain.ShouldTurnLeft;
@@ -327,8 +334,8 @@ public class AIPlayer3 : MonoBehaviour
                             obstacleDetector.LeftObstacleDistance() - bikeScript.Speed() * Time.deltaTime <= b2.startRepelDistance * 0.25f)
                         {
                             // A side beacon forces a turn away only when the opposite side is
-                            // already closer than two response times of travel.
-                            if (obstacleDetector.RightObstacleDistance() < bikeScript.Speed() * responseTime * 2f)
+                            // clear for at least two response times of travel.
+                            if (obstacleDetector.RightObstacleDistance() >= bikeScript.Speed() * responseTime * 2f)
                             {
                                 retval = EvolvingBikeBrain.AIOrders.MUST_TURN_RIGHT;
                                 return retval;
@@ -360,7 +367,7 @@ public class AIPlayer3 : MonoBehaviour
                         if (obstacleDetector.RightObstacleDistance() <= b3.startRepelDistance * 0.25f &&
                             obstacleDetector.RightObstacleDistance() - bikeScript.Speed() * Time.deltaTime <= b3.startRepelDistance * 0.25f)
                         {
-                            if (obstacleDetector.LeftObstacleDistance() < bikeScript.Speed() * responseTime * 2f)
+                            if (obstacleDetector.LeftObstacleDistance() >= bikeScript.Speed() * responseTime * 2f)
                             {
                                 retval = EvolvingBikeBrain.AIOrders.MUST_TURN_LEFT;
                                 return retval;

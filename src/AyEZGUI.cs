@@ -53,11 +53,14 @@ public class AyEZGUI : AySingleton<AyEZGUI>
 	}
 
 	/// <summary>
-	/// Takes fractions from 0 to 1 of the resolution captured at Awake and returns a rectangle in
+	/// Takes fractions from 0 to 1 of the game window's current size and returns a rectangle in
 	/// pixels.
 	/// </summary>
 	public Rect BuildRelativeScreenRect (float bottomLeftX, float bottomLeftY, float topRightX, float topRightY)
 	{
+		// The current resolution is the desktop's when the game runs in a window.
+		curResolution.width = Screen.width;
+		curResolution.height = Screen.height;
 		float width = (topRightX - bottomLeftX) * curResolution.width;
 		float height = (topRightY - bottomLeftY) * curResolution.height;
 

@@ -103,7 +103,7 @@ public static class AyUtil {
 
       if (_dummyBehaviour == null) {
         GameObject ganon = new GameObject("AyUtil.DummyBehaviour");
-        _dummyBehaviour = ganon.AddComponent<MonoBehaviour>();
+        _dummyBehaviour = ganon.AddComponent<DummyBehaviour>();
         GameObject.DontDestroyOnLoad(ganon);
       }
 
@@ -183,5 +183,9 @@ public static class AyUtil {
   }
 
   static MonoBehaviour _dummyBehaviour = null;
+
+  // MonoBehaviour itself cannot be added as a component; this empty script can.
+  class DummyBehaviour : MonoBehaviour {
+  }
 
 }

@@ -731,7 +731,7 @@ public class BikeScript : MonoBehaviour
 			} else if (powerups.IsGhosted() && obj.tag != "Death") { //Ghost, something like a player, etc.
 				audioSource.PlayOneShot(ghostSound);
 				Instantiate(flash, transform.position + BikeForwardDirection() * 2, transform.rotation);
-				
+				return;
 			} else {
 				if (obj.tag == bikeName + "Projectile") {
 					return;
@@ -776,7 +776,7 @@ public class BikeScript : MonoBehaviour
 					if (otherWall != null) {
 						otherWall.Split(transform.position, wallHoleSize);
 
-						Color color = otherWall.owner.BikeColor();
+						Color color = (otherWall.owner != null) ? otherWall.owner.BikeColor() : otherWall.renderer.material.color;
 						breakWall( color.r, color.g, color.b, color.a);
 						if (Network.isServer) {
 							networkView.RPC("breakWall", RPCMode.Others, color.r, color.g, color.b, color.a);
@@ -1166,7 +1166,7 @@ public class BikeScript : MonoBehaviour
 	
 	public Vector3 BikeFrontFloor(){
 		return transform.TransformPoint( forwardVector * (bikeBoxSizeZ / 2) 
-				- upVector * (bikeBoxSizeZ * floorFactor));		
+				- upVector * (bikeBoxSizeY * floorFactor));		
 	}
 	
 	public Vector3 BikeLeftFront(){		

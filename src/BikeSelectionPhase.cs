@@ -233,6 +233,8 @@ public class BikeSelectionPhase : AyPanel
         Purchasables purchases = AySingleton<LSApplication>.instance.purchases;
 
         for (int i = 1; i < 4; i++) {
+            if (buyBitsButtons[i] == null)
+                continue;
             if (purchases.IsBikePurchased(i) && buyBitsButtons[i] != null) {
                 foreach (Transform meshRenderer in buyBitsButtons[i].transform) {
                     buyBitsButtons[i].renderer.enabled = false;

@@ -25,10 +25,8 @@ public class ColorRadioButton
 		overTexture = overTexture_;
 		onTexture = onTexture_;
 		
-		// Hover is tested in screen space against Input.mousePosition, whose y runs upward, so
-		// this rect does not follow the GUI rect.
-		hitTestRect = new Rect(parentRect_.x + localRect_.x + localRect_.width/2.0f - 5, parentRect_.y + localRect_.y - localRect_.height/2.0f, 
-		localRect_.width/2.0f, localRect_.height/2.0f);
+		// Hover is tested in GUI space, against Input.mousePosition with its upward y turned down.
+		hitTestRect = new Rect(parentRect_.x + localRect_.x, parentRect_.y + localRect_.y, localRect_.width, localRect_.height);
 	}
 	
 	public bool IfClicked(string curSkin)
@@ -39,7 +37,7 @@ public class ColorRadioButton
 		{
 			current = onTexture;
 		}
-		else if (hitTestRect.Contains(Input.mousePosition))
+		else if (hitTestRect.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y)))
 		{
 			current = overTexture;
 		}

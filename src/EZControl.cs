@@ -52,11 +52,10 @@ public class EZControl : MonoBehaviour {
 				displayHud.ItemsRenderer (value);
 				cooldownLeft.renderer.enabled = value;
 
-				// Shows or hides every slot, including ones InitializePowerups turned off for an
-				// unused count.
-				foreach(ActivatedStartingSlot slot in powerups)
+				// Shows or hides the slots in use; InitializePowerups keeps the others off.
+				for (int i = 0; i < numOfActivePowerupSlots; i++)
 				{
-					slot.activator.active = value;
+					powerups[i].activator.active = value;
 				}
 			}
 		}

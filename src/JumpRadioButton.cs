@@ -48,7 +48,8 @@ public class JumpRadioButton
 		{
 			current = onTexture;
 		}
-		else if (_hitRect.Contains(Input.mousePosition))
+		// The mouse's y runs up from the bottom, the GUI rect's down from the top.
+		else if (_hitRect.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y)))
 		{
 			current = overTexture;
 		}

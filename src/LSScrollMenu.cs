@@ -53,6 +53,8 @@ public class LSScrollMenu : MonoBehaviour {
 	private Vector3 pivotPos;
 	
 	private float scrollItemSpacing;
+	// What Initialize scaled the items by; the centre item's magnification is on top of it.
+	private Vector3 shrinkScale = new Vector3(1, 1, 1);
 
 	public bool initializeAtStart = true;
 	
@@ -92,7 +94,7 @@ public class LSScrollMenu : MonoBehaviour {
 		// Shrinks every item when the items need more than the half width allows. For example,
 		// needing 37.5 with 17.8 available scales them by about 0.47.
 		float shrinkSizeIfScrollItemsDontFitMultiplier = widthNeeded > availableScreenWidth ? availableScreenWidth / widthNeeded : 1;
-		Vector3 shrinkScale = new Vector3 (shrinkSizeIfScrollItemsDontFitMultiplier, shrinkSizeIfScrollItemsDontFitMultiplier ,shrinkSizeIfScrollItemsDontFitMultiplier);
+		shrinkScale = new Vector3 (shrinkSizeIfScrollItemsDontFitMultiplier, shrinkSizeIfScrollItemsDontFitMultiplier ,shrinkSizeIfScrollItemsDontFitMultiplier);
 		if (widthNeeded < availableScreenWidth) {
 			var accWidth = availableScreenWidth - itemEdgeOffset;
 			// Spreads the items from edge to edge across the full width. A numOfItemsOnScreen of 1
@@ -205,7 +207,7 @@ public class LSScrollMenu : MonoBehaviour {
 			// The pivot's children are used in order as items, so item order must match the index
 			// order.
 			var centerTransform = pivot.transform.GetChild(centerIndex);
-			centerTransform.localScale = new Vector3 (1, 1, 1);
+			centerTransform.localScale = shrinkScale;
 			
 		}
 		
@@ -221,7 +223,9 @@ public class LSScrollMenu : MonoBehaviour {
 			var centerIndex = GetCenterIndex();
 			var centerTransform = pivot.transform.GetChild(centerIndex);
 
-			centerTransform.localScale = new Vector3 (1.25f, 1.25f, 1);
+			var scale = new Vector3 (1.25f, 1.25f, 1);
+			scale.Scale(shrinkScale);
+			centerTransform.localScale = scale;
 		}
 	}
 }

@@ -99,6 +99,8 @@ public class LeaderboardScores
                     newScoreList[width].playerName = (i + 1) + newScoreList[width].playerName;
                     width++;
                 }
+                // Only the first entry with the time is the player's.
+                break;
             }
         }
 

@@ -32,7 +32,7 @@ public class LeaderboardHUD : MonoBehaviour {
 			nameValue.Text = organizedScores[i].playerName;
 			Debug.Log(go.transform.name);
 
-			GameObject go2 = Instantiate(scoreValue, posValue, scoreName.transform.rotation) as GameObject;
+			GameObject go2 = Instantiate(scoreValue, posValue, scoreValue.transform.rotation) as GameObject;
 			SpriteText scoreVal = go2.GetComponent<SpriteText>();
 			scoreVal.Text = organizedScores[i].time.ToString();
 

@@ -22,8 +22,8 @@ public class LevelProgressHUD : IHUDComponent
 	
 		labelStyle = new GUIStyle();
 		labelStyle.alignment = TextAnchor.MiddleLeft;
-		// Color takes components in 0 to 1, so any value above 1 is clamped.
-		labelStyle.normal.textColor = new Color(254, 0, 145);
+		// Color takes components in 0 to 1.
+		labelStyle.normal.textColor = new Color(254 / 255f, 0, 145 / 255f);
 		
 		// This puts the title at (30,10), with each row 20 below the one above.
 		SetPos(30, 10);

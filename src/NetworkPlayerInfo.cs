@@ -16,10 +16,11 @@ public class NetworkPlayerInfo {
 	}
 	
 	public void Decode (string playerString) {
+		// The colour and jump are the last two fields; the name may hold colons itself.
 		string[] info = playerString.Split(":"[0]);
-		playerName = info[0];
-		bikeColor = info[1];
-		jumpSpeed = int.Parse(info[2]);
+		playerName = string.Join(":", info, 0, info.Length - 2);
+		bikeColor = info[info.Length - 2];
+		jumpSpeed = int.Parse(info[info.Length - 1]);
 	}
 	
 }

@@ -40,6 +40,8 @@ public class NewPowerUPScreen : AyPanel
 		
 		public GameObject powerUPObject;
 		public bool animationActive;
+		// Set while the slot's button flies back to the inventory.
+		public bool returning;
 		
 		private int slotIndex;
 		
@@ -262,13 +264,15 @@ public class NewPowerUPScreen : AyPanel
 	}
 		
 	/// <summary>
-	/// The count drops at once, but the slot only clears when FlyingInventory finishes.
+	/// The count drops at once, but the slot only clears when FlyingInventory finishes; a slot
+	/// already on its way back is left alone.
 	/// </summary>
 	private void DeselectPowerUP(int inventoryNumber)
 	{
-		if (numOfActiveStartingSlotsTaken > 0)
+		if (numOfActiveStartingSlotsTaken > 0 && !startingPowerupSlots[inventoryNumber].returning)
 		{
 			numOfActiveStartingSlotsTaken--;
+			startingPowerupSlots[inventoryNumber].returning = true;
 			
 			StartCoroutine( FlyingInventory(inventoryNumber) );
 		}
@@ -293,6 +297,7 @@ public class NewPowerUPScreen : AyPanel
 		PowerupType beingRemoved = startingPowerupSlots[startingSlotIndex].type;
 		startingPowerupSlots[startingSlotIndex].type = PowerupType.None;
 		startingPowerupSlots[startingSlotIndex].animationActive = false;
+		startingPowerupSlots[startingSlotIndex].returning = false;
 		
 		occupiedSlots[startingSlotIndex].activator.active = false;
 		// The button itself was moved, so it is put back for reuse.
@@ -380,7 +385,8 @@ public class NewPowerUPScreen : AyPanel
 		}
 
 		playButtonActivator.active = AySingleton<GameMode>.instance != null;
-		backButtonActivator.active = AySingleton<LSApplication>.instance.PanelStackCount() > 1;
+		if (backButtonActivator != null)
+			backButtonActivator.active = AySingleton<LSApplication>.instance.PanelStackCount() > 1;
 
 		// Without a game mode no slots are usable, so the screen works as a store only.
 		numOfActiveStartingSlots = (AySingleton<GameMode>.instance != null) ? AySingleton<GameMode>.instance.firstPlayer.NumOfPowerupSlots() : 0;
@@ -390,6 +396,9 @@ public class NewPowerUPScreen : AyPanel
 		//Setup the used slots
 		{
 			int count = numOfActiveStartingSlots;
+			// Slots filled earlier (saved, or before a race) count as taken and fly back to their
+			// inventory ring when tapped.
+			numOfActiveStartingSlotsTaken = 0;
 			
 			for (int slotIdx = 0; slotIdx < count; ++slotIdx)
 			{
@@ -398,6 +407,14 @@ public class NewPowerUPScreen : AyPanel
 				occupiedSlots[slotIdx].SetPowerupType(type);
 
 				occupiedSlots[slotIdx].activator.active = (type != PowerupType.None);
+				// Update shows the icon from this flag. A flight back stopped with the panel is over.
+				startingPowerupSlots[slotIdx].animationActive = (type != PowerupType.None);
+				startingPowerupSlots[slotIdx].returning = false;
+				if (type != PowerupType.None)
+				{
+					numOfActiveStartingSlotsTaken++;
+					startingPowerupSlots[slotIdx].powerUPObject = FindInventorySlotByType(type).qtyRing;
+				}
 
 				emptyStartingSlotRenderers[slotIdx].enabled = true;
 			}

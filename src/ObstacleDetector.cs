@@ -52,9 +52,8 @@ public class ObstacleDetector : MonoBehaviour
 		Physics.Raycast(position, forward, out raycastHit, Mathf.Infinity, 
 			(!powerups.IsGhosted() && !powerups.IsJuggernaut()) ? obstacleLayerMask : ghostedLayerMask);
 		
-		// A ray that misses has distance 0. A miss therefore passes this test and replaces the
-		// front hit with an empty one.
-		if (raycastHit.distance + smallError < frontObstacleDistance)
+		// A ray that misses has distance 0, so only a hit is compared.
+		if (raycastHit.collider != null && raycastHit.distance + smallError < frontObstacleDistance)
 		{
 			lastRandomPollSuccesful = true;
 			frontObstacleRaycastHit = raycastHit;
@@ -71,7 +70,14 @@ public class ObstacleDetector : MonoBehaviour
 	public void Update()
 	{
 		Vector3 forward = bikeScript.BikeForwardDirection();
-		Vector3 position;
+		Vector3 position = bikeScript.BikeFrontFloor();
+		// frontObstacleRaycastHit is reused as scratch for the bounds and lava casts. The
+		// obstacle cast must come last, or the stored front hit would be wrong.
+		Physics.Raycast(position, forward, out frontObstacleRaycastHit, Mathf.Infinity, arenaBoundsMask);
+		frontArenaBoundsDistance = frontObstacleRaycastHit.distance;
+		Physics.Raycast(position, forward, out frontObstacleRaycastHit, Mathf.Infinity, lavaBoundsMask);
+		frontLavaDistance = frontObstacleRaycastHit.distance;
+		
 		// After a successful random poll, the same off-centre origin is reused. It is dropped once
 		// the centre ray finds something nearer.
 		if (lastRandomPollSuccesful)
@@ -84,7 +90,8 @@ public class ObstacleDetector : MonoBehaviour
 			position = bikeScript.BikeFrontFloor();
 			RaycastHit raycastHit = new RaycastHit();
 			Physics.Raycast(position, forward, out raycastHit, Mathf.Infinity, obstacleLayerMask);
-			if (raycastHit.distance < frontObstacleDistance)
+			// A miss (distance 0) of the centre ray is not nearer; a miss of the reused one is farther.
+			if (raycastHit.collider != null && (raycastHit.distance < frontObstacleDistance || frontObstacleRaycastHit.collider == null))
 			{
 				lastRandomPollSuccesful = false;
 				Debug.Log("Random Poll failed");
@@ -95,14 +102,6 @@ public class ObstacleDetector : MonoBehaviour
 		
 		else
 		{
-			position = bikeScript.BikeFrontFloor();
-			// frontObstacleRaycastHit is reused as scratch for the bounds and lava casts. The
-			// obstacle cast must come last, or the stored front hit would be wrong.
-			Physics.Raycast(position, forward, out frontObstacleRaycastHit, Mathf.Infinity, arenaBoundsMask);
-			frontArenaBoundsDistance = frontObstacleRaycastHit.distance;
-			Physics.Raycast(position, forward, out frontObstacleRaycastHit, Mathf.Infinity, lavaBoundsMask);
-			frontLavaDistance = frontObstacleRaycastHit.distance;
-			
 			Physics.Raycast(position, forward, out frontObstacleRaycastHit, Mathf.Infinity, obstacleLayerMask);
 			Debug.DrawLine(position, frontObstacleRaycastHit.point, Color.red);
 			frontObstacleDistance = frontObstacleRaycastHit.distance;
@@ -139,15 +138,16 @@ public class ObstacleDetector : MonoBehaviour
         GameObject bike;
         Vector3 pos = transform.position;
         int index = 0;
+        for (int i = 0; i < playerDistances.Length; i++)
+            playerDistances[i] = float.MaxValue;
         foreach (BikeScript otherBike in bikesLeft)
         {
             bike = otherBike.gameObject;
             
             if (bike != gameObject)
             {
-                // Fills up to three slots with distances to the other remaining bikes. The slot
-                // after each filled one is reset to MaxValue, so slots left unfilled this frame
-                // read as far away.
+                // Fills up to three slots with distances to the other remaining bikes. Every slot
+                // is reset to MaxValue first, so slots left unfilled this frame read as far away.
                 playerDistances[index] = (pos - bike.transform.position).magnitude;
                 index += 1;
                 if (index >= 3)

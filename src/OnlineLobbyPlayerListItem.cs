@@ -126,14 +126,16 @@ public class OnlineLobbyPlayerListItem : MonoBehaviour
 	[RPC]
 	public void UpdateColor(string newColor)
 	{
-		info.bikeColor = newColor;
+		if (info != null)
+			info.bikeColor = newColor;
 		colorWidget.SetSkin(newColor);
 	}
 	
 	[RPC]
 	public void UpdateJump(int newJump)
 	{
-		info.jumpSpeed = newJump;
+		if (info != null)
+			info.jumpSpeed = newJump;
 		jumpWidget.SetJump(newJump);
 	}
 	

@@ -96,6 +96,5 @@ public class P1Control : MonoBehaviour {
 		if (Time.timeScale > 0) {
 				ControlBike();
 		}
-		heightControl = true;
 	}
 }

@@ -13,11 +13,15 @@ public abstract class PopUpBase : MonoBehaviour {
 		myTransform = transform;
 	}
 	
+	// Each animation stops the other, which would otherwise pull the scale back every frame.
 	protected void BaseShow(){
+		StopAllCoroutines();
+		attemptingPopDown = false;
 		StartCoroutine(PopUpAnimation());
 	}
 	
 	protected void BaseHide(){
+		StopAllCoroutines();
 		StartCoroutine(PopDownAnimation());
 	}
 	

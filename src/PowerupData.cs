@@ -164,10 +164,9 @@ public class PowerupData : MonoBehaviour {
             t = bikeScript.transform;
             t.renderer.material = bikeScript.wallMaterial;
         }
-		if (juggernauted || ghosted) {
+		if (juggernauted || ghosted || accelerationBonus > 0.0f || jumpBonus > 0.0f) {
 			string bikeName = bikeScript.bikeName;
-			// Throws if this bike never stored a shield, and that happens when the ghost or shield
-			// flag is set but Activate skipped building one.
+			// Activate stored a shield for this bike under the same condition.
 			if (shieldObjects[bikeName] != null) {
 	            GameObject shieldObject = shieldObjects[bikeName];
 	            Destroy(shieldObject);

@@ -23,10 +23,7 @@ public class ResizeableBackground : MonoBehaviour {
         // vertical scale 10 gives about 17.8.
         float horizontalScale = dimension.x * verticalScale / dimension.y;
 
-        Vector3 scale = trans.localScale;
-        // The result always goes to local X, whatever horizontalAxis is set to.
-        scale.x = horizontalScale;
-        trans.localScale = scale;
+        SetLocalScale(trans, horizontalAxis, horizontalScale);
     }
 
     void SetLocalScale(Transform trans, Axis theAxis, float val)

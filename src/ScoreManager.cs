@@ -74,7 +74,7 @@ public class ScoreManager : MonoBehaviour {
 			if (target && enabled && !finalScoreReady) {
 				pointsScored = 3.6f * target.Speed();
 				if(timedBonus > 0) {
-					timedBonus -= 199.79999f;
+					timedBonus = Mathf.Max(0, timedBonus - 199.79999f);
 				} else {
 					timedBonus = 0;
 				}

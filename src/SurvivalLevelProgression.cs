@@ -58,6 +58,10 @@ public class SurvivalLevelProgression : LevelProgression
 
     public override void ProcessNewScore(Outcome outcome, bool playerWon, RoundScore roundScore, int roundTotal)
 	{
+		// The first round of the first level begins a game, also one restarted after game over.
+		if (curLevelIndex == 0 && curRoundIndex == 0) {
+			tournamentScore = 0;
+		}
 		if( playerWon ) {
             tournamentScore += roundScore.CalculateTotal();
 

@@ -4,8 +4,8 @@ public class SurvivalModeHUD : MonoBehaviour {
 
 	private string m_text = "";
 	/// <summary>
-	/// Static counters survive scene reloads, so a lost life stays hidden in the next round; they
-	/// reset after reaching 2.
+	/// Static counters survive scene reloads, so a lost life stays hidden in the next round; each
+	/// round starts them from the survival lives left, which a new level or game gives back.
 	/// </summary>
 	private static int playerValue = 0;
     private static int enemyValue = 0;
@@ -15,6 +15,13 @@ public class SurvivalModeHUD : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {  
+		TelvetroGameMode mode = AySingleton<GameMode>.instance as TelvetroGameMode;
+		survivalProgression = (mode == null) ? null : mode.progression as SurvivalLevelProgression;
+		if (survivalProgression != null)
+		{
+			playerValue = 2 - survivalProgression.playerLifes;
+			enemyValue = 2 - survivalProgression.enemyLifes;
+		}
 		if (playerValue == 1) 
 		{
 			Destroy(playerLifes[0].gameObject);

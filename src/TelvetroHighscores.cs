@@ -45,7 +45,7 @@ public class TelvetroHighscores {
 		if (lastGameHighscore < survivalScore) {
 			lastGameHighscore = survivalScore;
 			PlayerPrefs.SetInt(levelKey, survivalScore);
-		} else {
+		} else if (survivalScore > PlayerPrefs.GetInt(telvetroHighscoreKey)) {
 			PlayerPrefs.SetInt(telvetroHighscoreKey, survivalScore);
 		}
 		
@@ -177,6 +177,8 @@ public class TelvetroHighscores {
 					playerNearList[divider].playerName = (j+1) + playerNearList[divider].playerName;
 					divider++;
 				}
+				// Only the first entry with the time is the player's.
+				break;
 			}
 		}
 		return playerNearList;

@@ -41,7 +41,8 @@ public class TournamentResultsScreen : MonoBehaviour {
         if( !animationActive ) {
             return;
         }
-        float dt = Time.deltaTime / Time.timeScale;
+        // Real seconds; with time stopped nothing moves.
+        float dt = Time.timeScale > 0f ? Time.deltaTime / Time.timeScale : 0f;
         if( delayLeft > 0f ) {
             delayLeft -= dt;
             return;

@@ -395,6 +395,16 @@ public class TutorialControl : MonoBehaviour
 			graphics[3].texture = jump_arrow;
 			graphics[4].texture = pause;
 		}
+		else
+		{
+			// The stages still switch the graphics on and off; on inactive objects they draw nothing.
+			graphics = new GUITexture[powerupRects.Length+5];
+			for(int i = 0; i < graphics.Length; i++)
+			{
+				graphics[i] = (GUITexture)new GameObject().AddComponent(typeof(GUITexture));
+				graphics[i].gameObject.active = false;
+			}
+		}
 		
 		StartCoroutine(Tutorial());
 	}
@@ -516,7 +526,8 @@ public class TutorialControl : MonoBehaviour
 	// Prevent strange disposing behavior similar to when at title screen
 	void OnDisable()
 	{
-		for(int i = 0; i < graphics.Length; i++)
+		// Before Start there are no graphics yet.
+		for(int i = 0; graphics != null && i < graphics.Length; i++)
 		{
 			if(graphics[i] != null)
 				graphics[i].enabled = false;

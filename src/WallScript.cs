@@ -194,7 +194,7 @@ public class WallScript : MonoBehaviour
         // becomes this wall's predecessor, which keeps the chain intact.
         GameObject previousWall         = (GameObject)Object.Instantiate(this.wallPrefab, previousWallPosition, base.transform.rotation);
         previousWall.layer                      = gameObject.layer;
-        previousWall.renderer.material          = owner.wallMaterial;
+        previousWall.renderer.material          = (owner != null) ? owner.wallMaterial : renderer.material;
         WallScript previousWallScript           = previousWall.GetComponent<WallScript>() as WallScript;
         previousWallScript.SetPredecessor(predecessorWall);
         previousWallScript.owner                = owner;
@@ -215,7 +215,7 @@ public class WallScript : MonoBehaviour
         }
         
         // Shortens this wall to end where the hole begins.
-        ChangeLength((totalLength - length - holeSize));
+        ChangeLength((totalLength - length - holeSize / 2f));
         if (length < 0f)
         {
             base.transform.Translate(0f, -wallHeight * 2f, 0f);
@@ -223,12 +223,12 @@ public class WallScript : MonoBehaviour
         Explosion e = (Explosion)Object.Instantiate(this.explosion, splitPosition, base.transform.rotation);
         
         // The explosion is tinted with the wall's own colour when its material has one, and
-        // otherwise with the owner's trail colour.
+        // otherwise with the owner's trail colour, if the owner is still there.
         if(renderer.material.HasProperty("_Color"))
         {
         	e.renderer.material.SetColor("_TintColor", renderer.material.color);
     	}
-        else
+        else if (owner != null)
         {
         	e.renderer.material.SetColor("_TintColor", owner.trailColor);
         }

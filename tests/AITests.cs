@@ -59,6 +59,65 @@ public class AITests : Fresh
 		}
 	}
 
+	// ObstacleDetector: with one rival left, one distance; with a ghost's random ray missing, the front is still seen.
+	// AIPlayer3: a repelling beacon close on one side turns the bike to the clear other side, one ahead turns it away.
+	[Fact]
+	public void TheDetectorSeesOnlyTheBikesLeftAndTheFrontAndRepellingBeaconsTurnTheAIAway()
+	{
+		Host.Game.Start(true);
+		OnlineTests.StartMatch();
+		BikeScript[] ais = AIs();
+		BikeScript ai = ais[0];
+		// Under way after the start.
+		Assert.True(Engine.RunUntil(() => Time.timeScale == 1f, 10f));
+		Engine.Run(1f);
+		foreach (BikeScript other in ais.Skip(1)) other.transform.position = new Vector3(0f, 1f, Host.Arenas.Size / 2f + 1f);
+		Assert.True(Engine.RunUntil(() => GameModerator.GetInstance().bikesLeft.Count == 2, 1f));
+		ObstacleDetector od = ai.GetComponent<ObstacleDetector>();
+		Engine.Step();
+		Assert.Single(od.PlayerDistances(), d => d < float.MaxValue);
+
+		AIPlayer3 brain = ai.GetComponent<AIPlayer3>();
+		brain.enabled = false;
+		ai.transform.position = new Vector3(60f, 1f, -60f);
+		ai.transform.rotation = Quaternion.identity;
+		Beacon(ai, new Vector3(-2.5f, 0f, 0f));
+		Assert.Equal(EvolvingBikeBrain.AIOrders.MUST_TURN_RIGHT, brain.Mood(od));
+		Beacon(ai, new Vector3(2.5f, 0f, 0f));
+		Assert.Equal(EvolvingBikeBrain.AIOrders.MUST_TURN_LEFT, brain.Mood(od));
+		Beacon(ai, new Vector3(0f, 0f, 8f));
+		Assert.Equal(0f, ai.transform.eulerAngles.y);
+		brain.enabled = true;
+		Assert.True(Engine.RunUntil(() => ai.transform.eulerAngles.y != 0f, 0.5f));
+		Assert.True(ai.IsAlive());
+
+		brain.enabled = false;
+		ai.transform.position = new Vector3(60f, 1f, -60f);
+		ai.transform.rotation = Quaternion.identity;
+		ai.powerups.acceptPowerUp(GameObjectFactory.instance.GetDataFor(PowerupType.Ghost));
+		ai.powerups.triggerPowerUp(0);
+		for (int i = 0; i < 10; i++)
+		{
+			Engine.Step();
+			Assert.True(od.FrontObstacleDistance() > 0f);
+		}
+	}
+
+	// A repelling beacon at that offset from the bike, the only one: the one placed before goes first.
+	static void Beacon(BikeScript bike, Vector3 offset)
+	{
+		foreach (Beacon old in UnityEngine.Object.FindObjectsOfType(typeof(Beacon))) UnityEngine.Object.Destroy(old.gameObject);
+		Engine.Step();
+		GameObject go = new GameObject("Beacon");
+		go.layer = 8;
+		go.AddComponent<BoxCollider>().size = new Vector3(1f, 6f, 6f);
+		Beacon beacon = go.AddComponent<Beacon>();
+		beacon.attractsAI = false;
+		beacon.repelsAI = true;
+		go.transform.position = bike.transform.position + bike.transform.rotation * offset;
+		Engine.Step();
+	}
+
 	static BikeScript[] AIs()
 	{
 		return UnityEngine.Object.FindObjectsOfType(typeof(AIPlayer3)).Cast<AIPlayer3>().Select(a => a.GetComponent<BikeScript>()).ToArray();

@@ -117,6 +117,13 @@ public class MenuTests : InGame
 		Assert.Equal(MasterPanelManager.Panel.BUY_POWERUPS, Panel);
 		var mode = (ChallengeGameMode)AySingleton<GameMode>.instance;
 		Assert.Equal(2, mode.progression.CurrentLevelNumber());
+
+		// LSScrollMenu: the items did not fit and were shrunk; the centre one is magnified on top of that.
+		Tap("PowerupBackButton");
+		Transform pivot = GameObject.Find("ArenaPivot").transform;
+		Assert.Equal(1.25f * pivot.GetChild(0).localScale.x, pivot.GetChild(1).localScale.x, 3);
+		Tap("ArenaScrollRight");
+		Assert.Equal(pivot.GetChild(0).localScale, pivot.GetChild(1).localScale);
 	}
 
 	[Fact]
@@ -133,11 +140,59 @@ public class MenuTests : InGame
 		Assert.Equal(PowerupType.None, App.purchases.GetStartingPowerupInventorySlot(0));
 		Assert.Equal(1, App.purchases.NumOfPowerupsInInventory(PowerupType.Jump));
 
+		// PopUpBase: shown again while it is still hiding, the popup comes up whole.
+		Transform popup = GameObject.Find("PowerupPopup").transform;
+		Tap("BuyJumpButton");
+		Engine.Run(1f);
+		TapNow("PowerupPopupCancel");
+		Engine.Step();
+		TapNow("BuyJumpButton");
+		Engine.Run(1f);
+		Assert.Equal(1f, popup.localScale.x);
+		Tap("PowerupPopupCancel");
+
 		App.purchases.bits.val = 10;
 		Taps("BuyJumpButton", "PowerupPopupOk");
 		Assert.Equal(10, App.purchases.bits.val);
 		Assert.Equal(1, App.purchases.NumOfPowerupsInInventory(PowerupType.Jump));
 	}
+
+	// NewPowerUPScreen: slots left in flight when the screen is left are shown and count as taken when it comes back;
+	// two taps send a slot back once.
+	[Fact]
+	public void StartingSlotsLeftInFlightShowOnReturnAndATapSendsOneBackOnce()
+	{
+		OpenArenaSelection();
+		Taps("Arena1Button", "BuyJumpButton", "PowerupPopupOk", "BuyJumpButton", "PowerupPopupOk");
+		TapNow("UseJumpButton");
+		TapNow("UseJumpButton");
+		TapNow("PowerupBackButton");
+		Tap("Arena1Button");
+		Engine.Run(1f);
+		GameObject slot = GameObject.Find("StartingSlot0");
+		Assert.NotNull(GameObject.Find("StartingSlot1"));
+		Vector3 at = slot.transform.position;
+		TapNow("StartingSlot0");
+		Engine.Step();
+		TapNow("StartingSlot0");
+		Engine.Run(2f);
+		Assert.Equal(PowerupType.None, App.purchases.GetStartingPowerupInventorySlot(0));
+		Assert.Equal(1, App.purchases.NumOfPowerupsInInventory(PowerupType.Jump));
+		Assert.Equal(at, slot.transform.position);
+
+		TapNow("StartingSlot1");
+		TapNow("PowerupBackButton");
+		Tap("Arena1Button");
+		Engine.Run(1f);
+		Tap("StartingSlot1");
+		Engine.Run(2f);
+		Assert.Equal(PowerupType.None, App.purchases.GetStartingPowerupInventorySlot(1));
+		Assert.Equal(2, App.purchases.NumOfPowerupsInInventory(PowerupType.Jump));
+		Assert.Empty(Log(LogType.Exception));
+	}
+
+	// A tap without the moment Tap lets the game run on.
+	static void TapNow(string name) { Host.Game.Send(name, POINTER_INFO.INPUT_EVENT.TAP); }
 
 	[Fact]
 	public void AMissingOrEmptySaveGivesTheDefaults()

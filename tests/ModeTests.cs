@@ -180,10 +180,14 @@ public class ModeTests : InGame
 		Assert.Equal(MasterPanelManager.Panel.MAIN_MENU, Panel);
 	}
 
+	// After a loss, the next level gives both lives back; a level score below the best score leaves it.
 	[Fact]
 	public void SurvivalTwoRoundWinsWinTheLevelAndSubmitTheSurvivalScore()
 	{
+		PlayerPrefs.SetInt("TelvetroHighscore", 950000);
 		PlaySurvival();
+		LoseRound();
+		Tap("SurvivalWinRightButton");
 		Assert.Equal(ResultsScreenPanelManager.Panel.SURVIVAL_LEVELWIN_SCREEN, WinRound());
 		Assert.Equal("Round\nwon", Text("SurvivalWinTitle"));
 		Assert.Null(GameObject.Find("EnemyLife1"));
@@ -193,10 +197,12 @@ public class ModeTests : InGame
 		// The time the level took.
 		Assert.True(int.Parse(Text("SurvivalWinScore")) > 0);
 		Assert.True(PlayerPrefs.GetInt("0LevelScore") > 0);
+		Assert.Equal(950000, PlayerPrefs.GetInt("TelvetroHighscore"));
 		Assert.Equal(2, Mode.progression.CurrentLevelNumber());
 		Tap("SurvivalWinRightButton");
 		StartRound();
 		Assert.Equal(2, Bikes.Length);
+		Assert.NotNull(GameObject.Find("PlayerLife1"));
 	}
 
 	[Fact]
@@ -211,6 +217,12 @@ public class ModeTests : InGame
 		Assert.Equal("Congratulations\nyou won", Text("SurvivalWinTitle"));
 		Assert.True(PlayerPrefs.GetInt("8HighScores") > 0);
 		Assert.Equal(1, Mode.progression.CurrentLevelNumber());
+
+		// Reloaded from the pause menu, a new game starts its score from 0.
+		Assert.NotEqual("0", Text("SurvivalWinBits"));
+		Taps("PauseButton", "ReloadButton");
+		LoseRound();
+		Assert.Equal("0", Text("SurvivalWinBits"));
 	}
 
 	static void Press(string key)
@@ -239,6 +251,16 @@ public class ModeTests : InGame
 		Press("P1Left");
 		Tap("ResumeButton");
 		Assert.True(Vector3.Dot(heading, p1.transform.forward) > 0.99f);
+
+		// Flipped, the first player jumps and ducks sideways, once a press.
+		p1.Flip();
+		float y = p1.transform.position.y;
+		Press("P1Jump");
+		Assert.Equal(y + p1.flipped_dy, p1.transform.position.y, 3);
+		Engine.Run(0.5f);
+		Press("P1Duck");
+		Assert.Equal(y, p1.transform.position.y, 3);
+		p1.Flip();
 
 		// The second player turns away from the near wall, the first into it; the second then outlives the AI.
 		heading = p2.transform.forward;

@@ -57,6 +57,12 @@ public class OnlineTests : Fresh
 		Assert.Equal(4, slots.Length);
 		NetworkPlayerInfo host = Assert.Single(slots, p => p != null);
 		Assert.Equal(("Alice", "Green", 3), (host.playerName, host.bikeColor, host.jumpSpeed));
+
+		// What a joining player is sent of each filled slot, for a name with a colon in it.
+		host.playerName = "Al:ice";
+		OnlineLobby lobby = (OnlineLobby)UnityEngine.Object.FindObjectOfType(typeof(OnlineLobby));
+		lobby.networkView.RPC("AssignPlayerToIndex", RPCMode.All, System.Array.IndexOf(slots, host), host.Encode());
+		Assert.Equal(("Al:ice", "Green", 3), (host.playerName, host.bikeColor, host.jumpSpeed));
 	}
 
 	[Fact]

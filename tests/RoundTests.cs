@@ -283,6 +283,46 @@ public class RoundTests : InGame
 		Assert.Empty(Log(LogType.Exception));
 	}
 
+	static void Fire(PowerupType type)
+	{
+		Player.powerups.acceptPowerUp(GameObjectFactory.instance.GetDataFor(type));
+		Host.Game.Send("Powerup0Button", POINTER_INFO.INPUT_EVENT.PRESS);
+	}
+
+	// PowerupData and BikeScript: a jump's shield goes when the jump ends; a ghosted bike passes through a rival's wall.
+	[Fact]
+	public void AnEffectsShieldGoesWhenItEndsAndAGhostedBikePassesARivalsWall()
+	{
+		ReachRound();
+		BikeScript rival = StillRival();
+		int followers = UnityEngine.Object.FindObjectsOfType(typeof(AyFollower)).Length;
+		Fire(PowerupType.Jump);
+		Assert.Equal(followers + 1, UnityEngine.Object.FindObjectsOfType(typeof(AyFollower)).Length);
+		Engine.Run(1.2f);
+		Assert.False(Player.powerups.IsUsingPowerup());
+		Assert.Equal(followers, UnityEngine.Object.FindObjectsOfType(typeof(AyFollower)).Length);
+
+		Fire(PowerupType.Ghost);
+		Face(Player, rival.currentWall);
+		PutOn(Player, rival.currentWall);
+		Assert.True(Player.IsAlive());
+		Assert.Empty(Log(LogType.Exception));
+	}
+
+	// WallScript: a juggernaut breaks a hole of the bike's hole size, half of it on either side of where it went through.
+	[Fact]
+	public void AJuggernautBreaksAHoleOfTheHoleSizeInARivalsWall()
+	{
+		ReachRound();
+		WallScript wall = StillRival().currentWall.GetComponent<WallScript>();
+		Fire(PowerupType.Juggernaut);
+		Face(Player, wall.gameObject);
+		PutOn(Player, wall.gameObject);
+		Assert.True(Player.IsAlive());
+		float toHole = (Player.transform.position - wall.InitialPosition()).magnitude;
+		Assert.Equal(toHole - Player.wallHoleSize / 2f, wall.Length(), 2);
+	}
+
 	// EZControl and UsesPowerups: an empty slot fires nothing.
 	[Fact]
 	public void PressingAnEmptyPowerupSlotDoesNothing()

@@ -60,6 +60,8 @@ namespace UnityEngine
             Engine.StartCoroutine(co);
             return co;
         }
+
+        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
     }
 
     public class YieldInstruction { }

@@ -248,6 +248,11 @@ namespace UnityEngine
             coroutines.RemoveAll(co => co.done);
         }
 
+        internal static void StopCoroutines(Component c)
+        {
+            foreach (Coroutine co in coroutines) if (co.owner == c) co.done = true;
+        }
+
         internal static void ScheduleDestroy(Object obj, float delay)
         {
             destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
@@ -280,7 +285,7 @@ namespace UnityEngine
             if (c.destroyed) return;
             SetEnabled(c, false);
             if (c.awoken) Send(c, "OnDestroy");
-            foreach (Coroutine co in coroutines) if (co.owner == c) co.done = true;
+            StopCoroutines(c);
             if (!(c is Transform)) c.owner.components.Remove(c);
             c.destroyed = true;
         }

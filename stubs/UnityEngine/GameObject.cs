@@ -66,6 +66,8 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            // As in Unity, the MonoBehaviour base class itself is no script that can be added.
+            if (type == typeof(MonoBehaviour)) { Debug.LogError("AddComponent asking for invalid component type"); return null; }
             Component c = AttachNew(type);
             Engine.Awaken(c);
             return c;
