@@ -13,16 +13,12 @@ public class AyEZGUI : AySingleton<AyEZGUI>
 	private float screenWidth;
 	private Vector2 screenDim;
 
-	private Resolution curResolution;
-
 	protected override void SingletonAwake ()
 	{
 		screenDim = AyUtil.BuildPercentageScreenDimension();
 		// Width is scaled by the aspect ratio. For example, a height of 10 on a 16:9 screen gives
 		// about 17.8, and GetScreenHalfWidth returns this value.
 		screenWidth = screenDim.x * screenHeight / screenDim.y;
-
-		curResolution = Screen.currentResolution;
 	}
 
 	#region Interface
@@ -58,13 +54,11 @@ public class AyEZGUI : AySingleton<AyEZGUI>
 	/// </summary>
 	public Rect BuildRelativeScreenRect (float bottomLeftX, float bottomLeftY, float topRightX, float topRightY)
 	{
-		// The current resolution is the desktop's when the game runs in a window.
-		curResolution.width = Screen.width;
-		curResolution.height = Screen.height;
-		float width = (topRightX - bottomLeftX) * curResolution.width;
-		float height = (topRightY - bottomLeftY) * curResolution.height;
+		// Not Screen.currentResolution: that is the desktop's when the game runs in a window.
+		float width = (topRightX - bottomLeftX) * Screen.width;
+		float height = (topRightY - bottomLeftY) * Screen.height;
 
-		return new Rect (bottomLeftX * curResolution.width, bottomLeftY * curResolution.height, width, height);
+		return new Rect (bottomLeftX * Screen.width, bottomLeftY * Screen.height, width, height);
 	}
 	#endregion
 }

@@ -233,14 +233,14 @@ public class BikeSelectionPhase : AyPanel
         Purchasables purchases = AySingleton<LSApplication>.instance.purchases;
 
         for (int i = 1; i < 4; i++) {
-            if (buyBitsButtons[i] == null)
-                continue;
             if (purchases.IsBikePurchased(i) && buyBitsButtons[i] != null) {
                 foreach (Transform meshRenderer in buyBitsButtons[i].transform) {
                     buyBitsButtons[i].renderer.enabled = false;
                     meshRenderer.renderer.enabled = false;
                 }
             }
+            if (buyBitsButtons[i] == null)
+                continue;
             Transform childTransform = buyBitsButtons[i].transform.FindChild("bikeCostText");
             var spriteText = childTransform.GetComponent<SpriteText>();
             spriteText.Text = LSPrices .GetBikeCost(i).ToString();

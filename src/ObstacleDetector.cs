@@ -154,7 +154,6 @@ public class ObstacleDetector : MonoBehaviour
                 {
                     break;
                 }
-                playerDistances[index] = float.MaxValue;
             }
         }
     }

@@ -374,36 +374,28 @@ public class TutorialControl : MonoBehaviour
 		
 		this.powerupRects = new Rect[Constants.PowerupInventorySize];
 		
+		// Five fixed slots come first (left, right, two jump, pause) and the powerup slots
+		// follow, so powerup i lives at graphics[i+5]. The stages switch them on and off either
+		// way; without guitextures they sit on inactive objects and draw nothing.
+		graphics = new GUITexture[powerupRects.Length+5];
+		for(int i = 0; i < graphics.Length; i++)
+		{
+			graphics[i] = (GUITexture)new GameObject().AddComponent(typeof(GUITexture));
+			// A zero local scale makes the GUITexture draw at exactly its pixelInset size.
+			graphics[i].transform.localScale = Vector3.zero;
+			graphics[i].name = "UIBtn"+i;
+			graphics[i].color = bikeScript.bikeColor * 0.5f;
+			graphics[i].gameObject.layer = 0x10;
+			graphics[i].gameObject.active = use_guitextures;
+		}
+		
 		if(use_guitextures)
 		{
-			// Five fixed slots come first (left, right, two jump, pause) and the powerup slots
-			// follow, so powerup i lives at graphics[i+5].
-			graphics = new GUITexture[powerupRects.Length+5];
-			for(int i = 0; i < graphics.Length; i++)
-			{
-				graphics[i] = (GUITexture)new GameObject().AddComponent(typeof(GUITexture));
-				// A zero local scale makes the GUITexture draw at exactly its pixelInset size.
-				graphics[i].transform.localScale = Vector3.zero;
-				graphics[i].name = "UIBtn"+i;
-				graphics[i].color = bikeScript.bikeColor * 0.5f;
-				graphics[i].gameObject.layer = 0x10;
-			}
-			
 			graphics[0].texture = left_arrow;
 			graphics[1].texture = right_arrow;
 			graphics[2].texture = jump_arrow;
 			graphics[3].texture = jump_arrow;
 			graphics[4].texture = pause;
-		}
-		else
-		{
-			// The stages still switch the graphics on and off; on inactive objects they draw nothing.
-			graphics = new GUITexture[powerupRects.Length+5];
-			for(int i = 0; i < graphics.Length; i++)
-			{
-				graphics[i] = (GUITexture)new GameObject().AddComponent(typeof(GUITexture));
-				graphics[i].gameObject.active = false;
-			}
 		}
 		
 		StartCoroutine(Tutorial());

@@ -275,8 +275,7 @@ public class RoundTests : InGame
 		Assert.True(Player.IsAlive());
 
 		// The missiles' volley starts just ahead of the bike that fires it.
-		powerups.acceptPowerUp(GameObjectFactory.instance.GetDataFor(PowerupType.Missile));
-		Host.Game.Send("Powerup0Button", POINTER_INFO.INPUT_EVENT.PRESS);
+		Fire(PowerupType.Missile);
 		UnityEngine.Object[] missiles = UnityEngine.Object.FindObjectsOfType(typeof(MissileProjectile));
 		Assert.Equal(7, missiles.Length);
 		Assert.All(missiles, m => Assert.True(Vector3.Distance(((MissileProjectile)m).transform.position, Player.transform.position) < 5f));
