@@ -102,9 +102,9 @@ public static class AyUtil {
     get {
 
       if (_dummyBehaviour == null) {
-        GameObject ganon = new GameObject("AyUtil.DummyBehaviour");
-        _dummyBehaviour = ganon.AddComponent<DummyBehaviour>();
-        GameObject.DontDestroyOnLoad(ganon);
+        GameObject dummyObject = new GameObject("AyUtil.DummyBehaviour");
+        _dummyBehaviour = dummyObject.AddComponent<DummyBehaviour>();
+        GameObject.DontDestroyOnLoad(dummyObject);
       }
 
       return _dummyBehaviour;
