@@ -28,10 +28,10 @@ public static class AyUtil {
     public Activator(GameObject parentRoot) {
       Transform parent = parentRoot.transform;
       // GetComponentsInChildren includes the parent itself first, so index 0 is the root.
-      Transform[] allTriggers = parent.GetComponentsInChildren<Transform>();
-      allObjects = new GameObject[allTriggers.Length];
-      for (int i = 0; i < allTriggers.Length; i++) {
-        allObjects[i] = allTriggers[i].gameObject;
+      Transform[] allTransforms = parent.GetComponentsInChildren<Transform>();
+      allObjects = new GameObject[allTransforms.Length];
+      for (int i = 0; i < allTransforms.Length; i++) {
+        allObjects[i] = allTransforms[i].gameObject;
       }
     }
 
