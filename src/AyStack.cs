@@ -37,13 +37,13 @@ public class AyStack<T> : IEnumerable {
     //double size if needed
     if (curIndex == maxIndex) {
       // New length is 2 * (maxIndex + 1), e.g. 4 slots (maxIndex 3) grow to 8.
-      int newMaxIndex = 2 + maxIndex * 2;
-      T[] newStorage = new T[newMaxIndex];
+      int newLength = 2 + maxIndex * 2;
+      T[] newStorage = new T[newLength];
       for (int i = 0; i <= maxIndex; i++) {
         newStorage[i] = storage[i];
       }
       storage = newStorage;
-      maxIndex = newMaxIndex - 1;
+      maxIndex = newLength - 1;
     } else if (curIndex > maxIndex) {
       Debug.LogError("invalid stack");
       return;
