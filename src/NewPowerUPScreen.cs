@@ -13,7 +13,7 @@ public class NewPowerUPScreen : AyPanel
 	/// View of one persisted starting slot; the powerup type lives in Purchasables, so this struct
 	/// holds only the slot index and animation state.
 	/// </summary>
-	struct StaringPowerupSlot
+	struct StartingPowerupSlot
 	{
 		/// <summary>
 		/// Shared by every slot and filled on the first Default call, so no slot may be read before
@@ -83,7 +83,7 @@ public class NewPowerUPScreen : AyPanel
 	AyUtil.Activator playButtonActivator;
 	AyUtil.Activator backButtonActivator;
 
-	StaringPowerupSlot[] startingPowerupSlots;
+	StartingPowerupSlot[] startingPowerupSlots;
 
 	private float flyingSpeed = 10f;
 
@@ -92,7 +92,7 @@ public class NewPowerUPScreen : AyPanel
 		// One extra entry so FindUnoccupiedPowerupSlot can read index
 		// numOfActiveStartingSlotsTaken even when every visible slot is taken. That extra entry
 		// never gets Default, so its index is 0.
-		startingPowerupSlots = new StaringPowerupSlot[(occupiedSlots.Length+1)];
+		startingPowerupSlots = new StartingPowerupSlot[(occupiedSlots.Length+1)];
 		
 		playButtonActivator = new AyUtil.Activator(playButton.gameObject);
 		playButton.SetInputDelegate(PlayButtonPress);
@@ -109,7 +109,7 @@ public class NewPowerUPScreen : AyPanel
 		{
 			// Copied per iteration so each tap delegate captures its own slot index rather than
 			// the shared loop variable.
-			int inventoriNo = index;
+			int slotIndex = index;
 
 			startingPowerupSlots[index].Default(index);
 			occupiedSlots[index].inputButton.AddInputDelegate(
@@ -117,7 +117,7 @@ public class NewPowerUPScreen : AyPanel
 			{
 				if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)
 				{
-					DeselectPowerUP(inventoriNo);
+					DeselectPowerUP(slotIndex);
 				}
 			});
 		}
@@ -267,14 +267,14 @@ public class NewPowerUPScreen : AyPanel
 	/// The count drops at once, but the slot only clears when FlyingInventory finishes; a slot
 	/// already on its way back is left alone.
 	/// </summary>
-	private void DeselectPowerUP(int inventoryNumber)
+	private void DeselectPowerUP(int startingSlotIndex)
 	{
-		if (numOfActiveStartingSlotsTaken > 0 && !startingPowerupSlots[inventoryNumber].returning)
+		if (numOfActiveStartingSlotsTaken > 0 && !startingPowerupSlots[startingSlotIndex].returning)
 		{
 			numOfActiveStartingSlotsTaken--;
-			startingPowerupSlots[inventoryNumber].returning = true;
+			startingPowerupSlots[startingSlotIndex].returning = true;
 			
-			StartCoroutine( FlyingInventory(inventoryNumber) );
+			StartCoroutine( FlyingInventory(startingSlotIndex) );
 		}
 	}
 
