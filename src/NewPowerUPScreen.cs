@@ -247,11 +247,9 @@ public class NewPowerUPScreen : AyPanel
 		
 		for (int i = 0; i < numOfActiveStartingSlots; ++i)
 		{
-			int temp = i;
-			
-			if (!startingPowerupSlots[temp].IsOccupied())
+			if (!startingPowerupSlots[i].IsOccupied())
 			{
-				return temp;
+				return i;
 			}
 		}
 		
@@ -312,27 +310,26 @@ public class NewPowerUPScreen : AyPanel
 	/* Fly the powerup from main menu inventory to the inventory gameobject 
 	 * fire off animation on inventory.
 	 */
-	IEnumerator FlyingPowerUP(int valueOfInventory)
+	IEnumerator FlyingPowerUP(int startingSlotIndex)
 	{
-		int flightID = valueOfInventory;
 		// A copy flies so the inventory ring stays in place.
 		GameObject flyingPowerUP = UnityEngine.Object.Instantiate(
-			startingPowerupSlots[flightID].powerUPObject,
-			startingPowerupSlots[flightID].powerUPObject.transform.position,
-			startingPowerupSlots[flightID].powerUPObject.transform.rotation) as GameObject;
+			startingPowerupSlots[startingSlotIndex].powerUPObject,
+			startingPowerupSlots[startingSlotIndex].powerUPObject.transform.position,
+			startingPowerupSlots[startingSlotIndex].powerUPObject.transform.rotation) as GameObject;
 		
 		Transform tcache = flyingPowerUP.transform;
 		
 		tcache.localScale = new Vector3(1F, 1F, 1F);
 
 		//Fly from inventory to the in use inventory starting slots
-		while ( Vector3.Distance(tcache.position, occupiedSlots[flightID].transform.position) > 0.2F )
+		while ( Vector3.Distance(tcache.position, occupiedSlots[startingSlotIndex].transform.position) > 0.2F )
 		{
-			tcache.position = Vector3.Lerp(tcache.position, occupiedSlots[flightID].transform.position, Time.deltaTime * flyingSpeed);
+			tcache.position = Vector3.Lerp(tcache.position, occupiedSlots[startingSlotIndex].transform.position, Time.deltaTime * flyingSpeed);
 			yield return null;
 		}
 
-		startingPowerupSlots[flightID].animationActive = true;
+		startingPowerupSlots[startingSlotIndex].animationActive = true;
 		
 		UnityEngine.Object.Destroy(flyingPowerUP.gameObject);
 		
@@ -435,7 +432,7 @@ public class NewPowerUPScreen : AyPanel
 		Vector3 pos = startingSlotsPivot.localPosition;
 		
 		// Centres the visible slots; 5 slots give x=0, and 3 slots give x=3.
-		pos.x = (5 - numOfActiveStartingSlots) * 1.5f;
+		pos.x = (Purchasables.numOfPowerupSlots - numOfActiveStartingSlots) * 1.5f;
 		
 		startingSlotsPivot.localPosition = pos;
 	}
