@@ -7,6 +7,10 @@ using System.Collections;
 /// </summary>
 public class BikeSelectionPhase : AyPanel
 {
+    /// <summary>
+    /// The last bike index shown or tapped is stored here in PlayerPrefs, so the carousel reopens
+    /// on it.
+    /// </summary>
     private const string defaultBikeIndexKey = "DefaultBikeIndex";
 
     public Transform[] bikes;
@@ -16,10 +20,6 @@ public class BikeSelectionPhase : AyPanel
     public UIButton nextButton;
     public Material[] bikeMaterials;
     public GameObject[] buyBitsButtons;
-    /// <summary>
-    /// The last bike index shown or tapped is stored here in PlayerPrefs, so the carousel reopens
-    /// on it.
-    /// </summary>
     private bool hasInputDelegate;
 
     /// <summary>
@@ -102,7 +102,7 @@ public class BikeSelectionPhase : AyPanel
                         // bought after the delegate was attached.
                         if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP && !purchasables.IsBikePurchased(index)) {
 
-                            EnableHover(index);
+                            ChooseBike(index);
                         }
 
 
@@ -114,7 +114,7 @@ public class BikeSelectionPhase : AyPanel
 
             radioButtion[index].AddInputDelegate((ref POINTER_INFO ptr) => {
                 if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP) {
-                    EnableHover(index);
+                    ChooseBike(index);
                 }
             });
         }
@@ -159,7 +159,7 @@ public class BikeSelectionPhase : AyPanel
     /// Owned bike: select it and start. Locked bike: remember its id for FinalizePurchase and ask
     /// to buy or to get more bits.
     /// </summary>
-    private void EnableHover(int i) {
+    private void ChooseBike(int i) {
         if (AySingleton<LSApplication>.instance.purchases.IsBikePurchased(i)) {
                 if (bikeSelected == false && AySingleton<GameMode>.instance != null) {
                     scroller.SetCenterIndex(i);
@@ -234,9 +234,9 @@ public class BikeSelectionPhase : AyPanel
 
         for (int i = 1; i < 4; i++) {
             if (purchases.IsBikePurchased(i) && buyBitsButtons[i] != null) {
-                foreach (Transform meshRenderer in buyBitsButtons[i].transform) {
+                foreach (Transform child in buyBitsButtons[i].transform) {
                     buyBitsButtons[i].renderer.enabled = false;
-                    meshRenderer.renderer.enabled = false;
+                    child.renderer.enabled = false;
                 }
             }
             if (buyBitsButtons[i] == null)
@@ -273,26 +273,26 @@ public class BikeSelectionPhase : AyPanel
 
             var i = scroller.GetCenterIndex();
 
-            EnableHover(i);
+            ChooseBike(i);
         }
     }
 
 
-    void RotateBike(int bikeNumber2) {
+    void RotateBike(int bikeIndex) {
 
         // The chosen bike spins at 1000 degrees per second. Owned bikes also idle-spin at 45
         // degrees per second in Update.
-        bikes[bikeNumber2].transform.RotateAround(bikes[bikeNumber2].transform.position, transform.up, Time.deltaTime * 1000f); 
+        bikes[bikeIndex].transform.RotateAround(bikes[bikeIndex].transform.position, transform.up, Time.deltaTime * 1000f); 
     }
 
-    string GetColor(int bikeColor) {
-        if (bikeColor == 3)
+    string GetColor(int bikeIndex) {
+        if (bikeIndex == 3)
             return "Green";
-        else if (bikeColor == 2)
+        else if (bikeIndex == 2)
             return "Yellow";
-        else if (bikeColor == 1)
+        else if (bikeIndex == 1)
             return "Pink";
-        else if (bikeColor == 0)
+        else if (bikeIndex == 0)
             return "Blue";
         else
             return null;
