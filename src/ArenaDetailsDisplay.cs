@@ -31,7 +31,7 @@ public class ArenaDetailsDisplay : MonoBehaviour {
         // Shows the multiplier scaled by 1000, so 0.5 displays as 500.
         speedText.Text = (firstRound.speedMultiplier * 1000).ToString();
         roundsText.Text = BuildTextForRounds(level);
-        difficultyText.Text = CalculateDifficultyDescription(firstRound.aiDifficulty); ;
+        difficultyText.Text = CalculateDifficultyDescription(firstRound.aiDifficulty);
         livesText.Text = level.startingLives.ToString();
     }
 

@@ -72,14 +72,14 @@ public class BikeSelectionShow : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Level 3 gives a launch speed of 17*1.6 = 27.2; level 1 gives a third of that, 9.07.
+	/// Level 3 launches at LSConstants.baseJumpSpeed, 27.2; level 1 at a third of that, 9.07.
 	/// </summary>
 	public void SetJumpSpeed(int jumpLevel)
 	{
 		float jumpMod = (float)jumpLevel;
 		jumpMod *= (1.0f/3.0f);
 		
-		jumpingSpeed = 17.0f * 1.6f * jumpMod;
+		jumpingSpeed = LSConstants.baseJumpSpeed * jumpMod;
 		// Gravity is picked so the jump apex is always 3.528/2 = 1.764 units, whatever the level,
 		// since apex = v²/(2g).
 		bikeGravity = -(jumpingSpeed*jumpingSpeed)/3.528f;

@@ -406,8 +406,8 @@ public class TutorialControl : MonoBehaviour
 	/// </summary>
 	public void UpdateControlRects (int offset) 
 	{
-		int tutBtnWidth = (int)(180);
-		int powerupBtnWidth = (int)(128);
+		int tutBtnWidth = 180;
+		int powerupBtnWidth = 128;
 		
 		this.leftBtnRectTop = new Rect(0, Screen.height-tutBtnWidth*2, tutBtnWidth, tutBtnWidth);
 		this.rightBtnRectTop = new Rect(Screen.width-tutBtnWidth, Screen.height-tutBtnWidth*2, tutBtnWidth, tutBtnWidth);
