@@ -104,13 +104,13 @@ public class ArenaDesc : MonoBehaviour {
 	
 	Vector3 GenerateRandomInBoundsBitsPoint ()
 	{
-		float xSize, zSize;
+		float x, z;
 
-		xSize = _lowerBitsBounds.x + UnityEngine.Random.value * _sizeBitsBounds.x;
-		zSize = _lowerBitsBounds.z + UnityEngine.Random.value * _sizeBitsBounds.z;
+		x = _lowerBitsBounds.x + UnityEngine.Random.value * _sizeBitsBounds.x;
+		z = _lowerBitsBounds.z + UnityEngine.Random.value * _sizeBitsBounds.z;
 		
 		// Y is fixed at 1, whatever the arena's height.
-		return new Vector3(xSize, 1, zSize);
+		return new Vector3(x, 1, z);
 	}
 	
 	private bool PointCollidesWithObstacles(ref Vector3 pt) {

@@ -113,8 +113,8 @@ public class ArenaSelectionScreen : AyPanel
         // The hint is placed under the first locked arena and names the arena before it, the one
         // to conquer.
         if( needsUnlockHint) {
-            int unlockedIndex = settings.lastUnlockedArenaIndex + 1;
-            unlockDescriptionPosition.parent = arenaButtons[unlockedIndex].transform;
+            int firstLockedIndex = settings.lastUnlockedArenaIndex + 1;
+            unlockDescriptionPosition.parent = arenaButtons[firstLockedIndex].transform;
             pos.y = -6.7f;
             pos.x = 0;
             unlockDescriptionText.Text = "conquer\n" + settings.arenas[settings.lastUnlockedArenaIndex].level.name + "\nto unlock";

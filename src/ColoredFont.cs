@@ -21,33 +21,33 @@ public class ColoredFont : MonoBehaviour{
 	}
 	
 	public void Disable() {
-		TextMesh t1 = transform.GetComponent<TextMesh>();
-		GUIText t2 = transform.GetComponent<GUIText>();	
-		Renderer t3 = transform.GetComponent<Renderer>();
+		TextMesh textMesh = transform.GetComponent<TextMesh>();
+		GUIText guiText = transform.GetComponent<GUIText>();	
+		Renderer rend = transform.GetComponent<Renderer>();
 		// A TextMesh draws through its Renderer, so its colour is set on the renderer's material.
-		if(t1!=null){
+		if(textMesh!=null){
 			renderer.material.color =disabledColor;
 		}
-		if(t2!=null){
-			t2.material.color = disabledColor;	
+		if(guiText!=null){
+			guiText.material.color = disabledColor;	
 		}
-		if(t3) {
-			t3.material.color = disabledColor;
+		if(rend) {
+			rend.material.color = disabledColor;
 		}
 	}
 	
 	public void Enable() {
-		TextMesh t1 = transform.GetComponent<TextMesh>();
-		GUIText t2 = transform.GetComponent<GUIText>();	
-		Renderer t3 = transform.GetComponent<Renderer>();
-		if(t1!=null){
+		TextMesh textMesh = transform.GetComponent<TextMesh>();
+		GUIText guiText = transform.GetComponent<GUIText>();	
+		Renderer rend = transform.GetComponent<Renderer>();
+		if(textMesh!=null){
 			renderer.material.color =FontColor;
 		}
-		if(t2!=null){
-			t2.material.color = FontColor;	
+		if(guiText!=null){
+			guiText.material.color = FontColor;	
 		}
-		if(t3) {
-			t3.material.color = FontColor;
+		if(rend) {
+			rend.material.color = FontColor;
 		}
 	}
 		

@@ -82,13 +82,13 @@ public class LSScrollMenu : MonoBehaviour {
 
 		pivotPos = pivot.localPosition;
 		
-		var ss = AySingleton<AyEZGUI>.instance;
+		var ezgui = AySingleton<AyEZGUI>.instance;
 
-		ss.PositionEdgeItem(leftButton.transform, AyEZGUI.Side.LEFT, buttonEdgeOffset);
-		ss.PositionEdgeItem(rightButton.transform, AyEZGUI.Side.RIGHT, buttonEdgeOffset);
+		ezgui.PositionEdgeItem(leftButton.transform, AyEZGUI.Side.LEFT, buttonEdgeOffset);
+		ezgui.PositionEdgeItem(rightButton.transform, AyEZGUI.Side.RIGHT, buttonEdgeOffset);
 		
 		float widthNeeded = itemEdgeOffset * numOfItemsOnScreen;
-		float availableScreenWidth = ss.GetScreenHalfWidth();
+		float availableScreenWidth = ezgui.GetScreenHalfWidth();
 
 
 		// Shrinks every item when the items need more than the half width allows. For example,
