@@ -908,7 +908,7 @@ public class BikeScript : MonoBehaviour
 			killTracker.OnDeath();
 		}
 		
-		GameModerator gameModerator = (GameModerator)GameObject.Find("Moderator").GetComponent(typeof(GameModerator)) as GameModerator;
+		GameModerator gameModerator = (GameModerator)GameObject.Find("Moderator").GetComponent(typeof(GameModerator));
 		gameModerator.BikeCrashed(this);
 		
 		//Alive == false...so we don't get bikes mistakenly teleporting to the first object?

@@ -113,7 +113,7 @@ public class KillIndicator : MonoBehaviour {
             animationActive = false;
 			if (killHud != null)
 			{
-				Debug.Log (((UnityEngine.Object)killHud).name);
+				Debug.Log (killHud.name);
 				// Cancelling still credits the displayed score, so an interrupted pop-up is not
 				// lost.
 				killHud.AddScore(float.Parse(scoreText.Text));

@@ -136,7 +136,7 @@ public class WallScript : MonoBehaviour
         // Fading runs backwards through the whole predecessor chain.
         if (predecessorWall != null)
         {
-        	WallScript previousWallScript = predecessorWall.GetComponent<WallScript>() as WallScript;
+        	WallScript previousWallScript = predecessorWall.GetComponent<WallScript>();
             previousWallScript.StartFading();
         }
     }
@@ -195,7 +195,7 @@ public class WallScript : MonoBehaviour
         GameObject previousWall         = (GameObject)Object.Instantiate(this.wallPrefab, previousWallPosition, base.transform.rotation);
         previousWall.layer                      = gameObject.layer;
         previousWall.renderer.material          = (owner != null) ? owner.wallMaterial : renderer.material;
-        WallScript previousWallScript           = previousWall.GetComponent<WallScript>() as WallScript;
+        WallScript previousWallScript           = previousWall.GetComponent<WallScript>();
         previousWallScript.SetPredecessor(predecessorWall);
         previousWallScript.owner                = owner;
 		previousWallScript.name					= "foo";
