@@ -97,7 +97,7 @@ public class AIPlayer3 : MonoBehaviour
         timeSinceLastScream += Time.deltaTime;
 
         // Update what bike state we're feeding into our brain;
-        UsesPowerups powerupStuff = (UsesPowerups)(gameObject.gameObject.GetComponent(typeof(UsesPowerups)));
+        UsesPowerups powerupStuff = (UsesPowerups)gameObject.GetComponent(typeof(UsesPowerups));
         // Only one powerup is fired per frame, taking the first slot that qualifies.
         for (int i = 0; i < powerupStuff.holdingPowerups.Length; ++i)
         {
@@ -108,7 +108,7 @@ public class AIPlayer3 : MonoBehaviour
             }
         }
 
-        ObstacleDetector od = ((ObstacleDetector)(gameObject.gameObject.GetComponent(typeof(ObstacleDetector))));
+        ObstacleDetector od = (ObstacleDetector)gameObject.GetComponent(typeof(ObstacleDetector));
 
         aistate.canJump = CanJump(od);
         aistate.orders = Mood(od);

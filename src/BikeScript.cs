@@ -756,7 +756,7 @@ public class BikeScript : MonoBehaviour
 				Debug.Log("collided with wall");
 				
 				WallScript wallScript = (currentWall == null) ? null : currentWall.GetComponent<WallScript>();
-				WallScript otherWall = ((obj.transform.gameObject.GetComponent(typeof(WallScript)) as WallScript));
+				WallScript otherWall = obj.gameObject.GetComponent(typeof(WallScript)) as WallScript;
 				//Check if it touches arena walls (Boulder Dash)
 				if ( (obj.tag != "Arena Wall" || obj.tag == "Walls") && (wasBlownUp || speed > 70 || (otherWall != null && otherWall.IsFading())) 
 					&& remainingLavaTime > 0 || powerups.IsJuggernaut()) {

@@ -29,7 +29,7 @@ public class RandomSpawn : MonoBehaviour
             c.enabled = false;
         }
 
-        obj.gameObject.SetActiveRecursively(false);
+        obj.SetActiveRecursively(false);
     }
 
     public void Spawn()
@@ -47,7 +47,7 @@ public class RandomSpawn : MonoBehaviour
             c.enabled = true;
         }
 
-        obj.gameObject.SetActiveRecursively(true);
+        obj.SetActiveRecursively(true);
     }
 
     public void Main()
