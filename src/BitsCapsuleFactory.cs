@@ -28,6 +28,6 @@ public class BitsCapsuleFactory {
 	private void SpawnBitCapsule() {
 		GameObject prefab = AySingleton<GameObjectFactory>.instance.bitsCapsule;
 		Vector3 position = arena.CalculateBitsSpawnPoint();
-		var obj = Object.Instantiate(prefab, position, Quaternion.identity) as GameObject;
+		Object.Instantiate(prefab, position, Quaternion.identity);
 	}
 }

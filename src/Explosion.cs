@@ -27,20 +27,19 @@ public class Explosion : MonoBehaviour
         emitter.Emit(particleNumber);
         Particle[] particleArray = emitter.particles;
         int i = 0;
-        Particle[] particleArray1 = particleArray;
-        for (int j = particleArray1.Length; i < j; i++)
+        for (int j = particleArray.Length; i < j; i++)
         {
-            Vector3 position                    = particleArray1[i].position - base.transform.position;
+            Vector3 position                    = particleArray[i].position - base.transform.position;
             position.Normalize();
             if (kickBack)
             {
                 // kickBackSign 1 throws particles outward and back against the motion. -1 drops
                 // the outward part and throws them along the motion with a smaller upward lift.
-                particleArray1[i].velocity      = ((float)((kickBackSign + 1) / 2) * position - (float)kickBackSign * movingVelocity.normalized + (((float)kickBackSign + 1.5f) / 2f) * Vector3.up) * (explosionPower * Random.value);
+                particleArray[i].velocity       = ((float)((kickBackSign + 1) / 2) * position - (float)kickBackSign * movingVelocity.normalized + (((float)kickBackSign + 1.5f) / 2f) * Vector3.up) * (explosionPower * Random.value);
             }
             else
             {
-                particleArray1[i].velocity      = position * explosionPower + movingVelocity;
+                particleArray[i].velocity       = position * explosionPower + movingVelocity;
             }
         }
         emitter.particles = particleArray;
@@ -54,9 +53,8 @@ public class Explosion : MonoBehaviour
     {
         // Rounding gives 0 and 5 half the odds of 1 to 4. 0 and 1 both pick sound 1, so sound 1 is
         // the most likely.
-        int i = (int)(Random.value * 5f + 0.5f);
+        int num = (int)(Random.value * 5f + 0.5f);
         AudioClip audioClip = null;
-        int num = i;
         if (num == 0 || num == 1)
         {
             audioClip = explodeSound1;

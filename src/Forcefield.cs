@@ -50,10 +50,9 @@ public class Forcefield : MonoBehaviour
         // fields in step.
         GameObject[] forcefieldObjects = GameObject.FindGameObjectsWithTag("Forcefield");
         int i = 0;
-        GameObject[] gameObjectArray = forcefieldObjects;
-        for (int j = gameObjectArray.Length; i < j; i++)
+        for (int j = forcefieldObjects.Length; i < j; i++)
         {
-            ((Forcefield)gameObjectArray[i].GetComponent(typeof(Forcefield))).TransitionField(currentValue);
+            ((Forcefield)forcefieldObjects[i].GetComponent(typeof(Forcefield))).TransitionField(currentValue);
         }
     }
 

@@ -20,10 +20,9 @@ public class Lava : MonoBehaviour
 			deltaSlider *= -1;
 		
 		overlayMaterial.color = new Color(1,1,1,frameSlider); 
-		Material m = baseMaterial;
 		Vector2 offset = overlayMaterial.mainTextureOffset + Time.deltaTime*flowVector;
 		overlayMaterial.mainTextureOffset = offset;
 		// Both materials take the overlay's offset so the two layers never drift apart.
-		m.mainTextureOffset = offset;
+		baseMaterial.mainTextureOffset = offset;
 	}
 }

@@ -100,10 +100,9 @@ public class WallScript : MonoBehaviour
         // Moves by half the change, so the start end stays fixed and only the far end grows. The
         // ghost is moved the same way so it stays aligned.
         gameObject.transform.Translate(0f, 0f, amount / 2f);
-        float z1                            = z;
-        Vector3 scale1                      = ghost.transform.localScale;
-        scale1.z                            = z1;
-        ghost.transform.localScale          = scale1;
+        Vector3 ghostScale                  = ghost.transform.localScale;
+        ghostScale.z                        = z;
+        ghost.transform.localScale          = ghostScale;
         ghost.transform.Translate(0f, 0f, amount / 2f);
         length                              = length + amount;
     }
