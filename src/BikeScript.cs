@@ -915,8 +915,8 @@ public class BikeScript : MonoBehaviour
 		CameraScript[] cams = (CameraScript[])FindObjectsOfType(typeof(CameraScript));
 		for (int i = 0; i < cams.Length; i++) {
 			if (cams[i].target == this.gameObject) {
-				CameraEffects bulletTime = (CameraEffects)cams[i].gameObject.GetComponent(typeof(CameraEffects));
-				bulletTime.SetFOV(0);
+				CameraEffects effects = (CameraEffects)cams[i].gameObject.GetComponent(typeof(CameraEffects));
+				effects.SetFOV(0);
 			}
 		}
 		

@@ -117,8 +117,8 @@ public class EZControl : MonoBehaviour {
 		uiScreenDim = AyUtil.BuildPercentageScreenDimension();
 		// Scales the percentage dimensions so the y extent becomes 10 units; x keeps the screen
 		// aspect, so buttons sit 4 units inside each edge.
-		float padding = 10.0f / uiScreenDim.y;
-		uiScreenDim *= padding;
+		float scale = 10.0f / uiScreenDim.y;
+		uiScreenDim *= scale;
 		Vector3 okPos = rightButton.transform.localPosition;
 		okPos.x = uiScreenDim.x - 4.0f;
 		rightButton.transform.localPosition = okPos;

@@ -33,11 +33,11 @@ public class KillTracker : MonoBehaviour
 		// walls passed on earlier turns.
 		if (prevFrontObject != null)
 		{
-			string layerNumber = GameModerator.LayerNumberToPlayerString(prevFrontObject.layer);
-			if (layerNumber != "none" && layerNumber != bike.bikeName)
+			string playerString = GameModerator.LayerNumberToPlayerString(prevFrontObject.layer);
+			if (playerString != "none" && playerString != bike.bikeName)
 			{
-				EnqueueColor(layerNumber);
-				EnqueueColor(layerNumber);
+				EnqueueColor(playerString);
+				EnqueueColor(playerString);
 			}
 		}
 		
@@ -134,11 +134,11 @@ public class KillTracker : MonoBehaviour
 	{
 		
 		if (wall == null) { return; }
-		string layerNumber = GameModerator.LayerNumberToPlayerString(wall.layer);
+		string playerString = GameModerator.LayerNumberToPlayerString(wall.layer);
 		// Walls of unknown layers ("none") and the rider's own walls never take blame.
-		if (layerNumber != "none" && layerNumber != bike.bikeName)
+		if (playerString != "none" && playerString != bike.bikeName)
 		{
-			EnqueueColor(layerNumber);
+			EnqueueColor(playerString);
 		}
 	}
 	

@@ -228,16 +228,16 @@ public class MovingWalls : MonoBehaviour, MovingObstaclesDetector.MovingObstacle
 	void FallingWalls() {										// The mathematics behind the falling walls objects
 		var thisTransform = transform;
 		
-		Vector3 up = default(Vector3);
+		Vector3 movement = default(Vector3);
 		Vector3 newPos = thisTransform.position; 
 		if (falling) {
-			up = downDirection * Time.deltaTime * fallSpeed;
-			newPos += up;
+			movement = downDirection * Time.deltaTime * fallSpeed;
+			newPos += movement;
 		}
 		else
 		{
-			up = upDirection * Time.deltaTime * getBackUpSpeed;
-			newPos += up;
+			movement = upDirection * Time.deltaTime * getBackUpSpeed;
+			newPos += movement;
 		}
 		
 		thisTransform.position = newPos;

@@ -110,11 +110,11 @@ public class ObstacleDetector : MonoBehaviour
 
         position = bikeScript.BikeLeftRearFloor();
         forward = bikeScript.BikeLeftDirection();
-        RaycastHit raycastHit1 = new RaycastHit();
+        RaycastHit leftLavaRaycastHit = new RaycastHit();
         Physics.Raycast(position, forward, out leftObstacleRaycastHit, Mathf.Infinity, obstacleLayerMask);
         leftObstacleDistance = leftObstacleRaycastHit.distance;
-        Physics.Raycast(position, forward, out raycastHit1, Mathf.Infinity, lavaBoundsMask);
-        leftLavaDistance = raycastHit1.distance;
+        Physics.Raycast(position, forward, out leftLavaRaycastHit, Mathf.Infinity, lavaBoundsMask);
+        leftLavaDistance = leftLavaRaycastHit.distance;
         Debug.DrawLine(position, leftObstacleRaycastHit.point, Color.red);
         
         // Still uses the left direction set above, so this is a leftward ray from the front point.
@@ -126,9 +126,9 @@ public class ObstacleDetector : MonoBehaviour
         forward = bikeScript.BikeRightDirection();
         Physics.Raycast(position, forward, out rightObstacleRaycastHit, Mathf.Infinity, obstacleLayerMask);
         rightObstacleDistance = rightObstacleRaycastHit.distance;
-        RaycastHit raycastHit2 = new RaycastHit();
-        Physics.Raycast(position, forward, out raycastHit2, Mathf.Infinity, lavaBoundsMask);
-        rightLavaDistance = raycastHit2.distance;
+        RaycastHit rightLavaRaycastHit = new RaycastHit();
+        Physics.Raycast(position, forward, out rightLavaRaycastHit, Mathf.Infinity, lavaBoundsMask);
+        rightLavaDistance = rightLavaRaycastHit.distance;
         Debug.DrawLine(position, rightObstacleRaycastHit.point, Color.red);
         
         position = bikeScript.BikeForwardPoint();
