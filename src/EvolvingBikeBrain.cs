@@ -43,7 +43,7 @@ public class EvolvingBikeBrain : Brain
     // Weight layout (fixed: changing it changes what every stored weight set means):
     // WeightCount = NumOutputs * NumInputs = 3 * 14 = 42 floats, weights[o * NumInputs + i] being
     // the weight of input i for output o; outputs o: 0 = turn left, 1 = turn right, 2 = jump.
-    // Inputs i, in this order (the first six follow the slot order of AIPlayer3.cs:117-124):
+    // Inputs i, in this order (the first six follow the slot order in AIPlayer3.Update):
     //   0-5  obstacleDistances[0..5] (front, left, right, forward-left, forward-right, front arena
     //        bounds) as distance / DistanceCap in [0, 1]; a ray that saw nothing (a missed ray
     //        reads 0, or Infinity / MaxValue / NaN) or anything beyond the cap reads 1
