@@ -57,8 +57,8 @@ public class BonusGameRules : TelvetroGameMode.GameRules {
 		
 
 		//show win screen
-		ResultsScreenPanelManager res = mod.panelManager;
-		RoundScreen winScreen = res.GetPanelScript<RoundScreen> (ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN);
+		ResultsScreenPanelManager panelManager = mod.panelManager;
+		RoundScreen winScreen = panelManager.GetPanelScript<RoundScreen> (ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN);
 		
 		RoundScreen.Settings settings = new RoundScreen.Settings ();
 		settings.mainTitleText = "Bonus Round\nComplete";
@@ -74,7 +74,7 @@ public class BonusGameRules : TelvetroGameMode.GameRules {
 		};
 		
 		winScreen.ActivateScreen (settings);
-		res.SetPanel(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN);
+		panelManager.SetPanel(ResultsScreenPanelManager.Panel.ROUND_WIN_SCREEN);
 	}
 
 	public Loader.Settings BuildLoaderSettings() {

@@ -122,8 +122,8 @@ public class ChallengeLevelProgression : LevelProgression {
 		level.name = name;
 		level.arenaImageType = image;
 		//rounds
-		foreach (int ji in aiNumbers) {
-			level.rounds.Add(new Round(ji, difficulty, speed));
+		foreach (int numOfAI in aiNumbers) {
+			level.rounds.Add(new Round(numOfAI, difficulty, speed));
 		}
 		return level;
 	}

@@ -56,16 +56,16 @@ public class GameObjectFactory : AySingleton<GameObjectFactory> {
 	public CameraScript BuildPlayerCamera (BikeScript bikeScript) {
 		GameObject bikeObj = bikeScript.gameObject;
 		
-	 	GameObject playerCamPrefab = (GameObject) Instantiate(playerCameraPrefab, _origin, _myIdentity);
-		CameraScript playerCamScript = playerCamPrefab.GetComponent<CameraScript>();
+	 	GameObject playerCamObject = (GameObject) Instantiate(playerCameraPrefab, _origin, _myIdentity);
+		CameraScript playerCamScript = playerCamObject.GetComponent<CameraScript>();
 		// Lifts the camera to the bike's height less 0.84, so a bike at y 2.0 gives a camera at y
 		// 1.16.
-		playerCamPrefab.transform.Translate(0, bikeObj.transform.position.y - 0.84f, 0);
+		playerCamObject.transform.Translate(0, bikeObj.transform.position.y - 0.84f, 0);
 		playerCamScript.target = bikeObj;
 		
 		// The bike keeps the Camera component of the new object, so camera and bike stay linked
 		// after this call.
-		bikeScript.bikeCam = playerCamPrefab.camera;
+		bikeScript.bikeCam = playerCamObject.camera;
 		
 		return playerCamScript;
 	}

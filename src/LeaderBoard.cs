@@ -92,12 +92,12 @@ public class LeaderboardScores
             {
                 int minLimit = Mathf.Max(0, index - 2);
                 int maxLimit = Mathf.Min(index + 2, scoreList.Count - 1);
-                int width = 0;
+                int newIndex = 0;
                 for (int i = minLimit; i <= maxLimit; i++)
                 {
                     newScoreList.Add(scoreList[i]);
-                    newScoreList[width].playerName = (i + 1) + newScoreList[width].playerName;
-                    width++;
+                    newScoreList[newIndex].playerName = (i + 1) + newScoreList[newIndex].playerName;
+                    newIndex++;
                 }
                 // Only the first entry with the time is the player's.
                 break;

@@ -201,7 +201,7 @@ public class Loader : MonoBehaviour
 		CameraScript playerCamera = AySingleton<GameObjectFactory>.instance.BuildPlayerCamera(playerBike);
 		playerCamera.isTwoPlayer = true;
 		// And also give this player its own minimap...
-		GameObject miniMap = playerCamera.gameObject;
+		GameObject playerCameraObject = playerCamera.gameObject;
 		
 		AppendPlayerControl(bikeObject, 1, isUpsideDown, true);
 		
@@ -210,7 +210,7 @@ public class Loader : MonoBehaviour
 		minimapCamera1.top = true;
 		minimapCamera1.trackTarget = trackMinimap;
 		
-		miniMap.camera.rect = new Rect(0.0f, .5f, 1.0f, 0.5f);
+		playerCameraObject.camera.rect = new Rect(0.0f, .5f, 1.0f, 0.5f);
 		
 		// Build a scoremanager.
 		AySingleton<GameObjectFactory>.instance.BuildScoreManager(playerBike, playerCamera);

@@ -4,8 +4,8 @@ public class NormalGameRules : TelvetroGameMode.GameRules {
 
 	LevelProgression progression;
 
-	public NormalGameRules(LevelProgression pro) {
-		progression = pro;
+	public NormalGameRules(LevelProgression progression_) {
+		progression = progression_;
 	}
 
 	public bool IsGameOver(GameModerator mod) {

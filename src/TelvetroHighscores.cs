@@ -146,17 +146,17 @@ public class TelvetroHighscores {
 	}
 	
 	public List<TimeList> PrintScores() {
-		List<TimeList> willBeSortedList = new List<TimeList>();
+		List<TimeList> scoreList = new List<TimeList>();
 		
 		for(int i = 0; i <= scoreTableContentNumber; i++) {
 			if (PlayerPrefs.GetFloat(i + "LeaderBoard") == 0) {
 				continue;	
 			}
 			// No sorting is needed here because the slots are already stored in descending order.
-			willBeSortedList.Add(new TimeList(PlayerPrefs.GetFloat(i + "LeaderBoard"), PlayerPrefs.GetString(i.ToString() + "HighScoreName")));
+			scoreList.Add(new TimeList(PlayerPrefs.GetFloat(i + "LeaderBoard"), PlayerPrefs.GetString(i.ToString() + "HighScoreName")));
 		}
 		
-		return willBeSortedList;
+		return scoreList;
 	}
 	
 	public List<TimeList> OrganizeScores(float totalScoreTime) {
@@ -170,12 +170,12 @@ public class TelvetroHighscores {
 				// ends. A match at index 0 gives indices 0 to 2.
 				int minusIndex = Mathf.Max(0, i - 2);
 				int plusIndex  = Mathf.Min(i + 2, scoreList.Count - 1);
-				int divider = 0;
+				int nearIndex = 0;
 				for (int j = minusIndex; j <= plusIndex; j++) {
 					playerNearList.Add(scoreList[j]);
 					// Prefixes the 1-based rank, so index 3 gets "4" in front of the name.
-					playerNearList[divider].playerName = (j+1) + playerNearList[divider].playerName;
-					divider++;
+					playerNearList[nearIndex].playerName = (j+1) + playerNearList[nearIndex].playerName;
+					nearIndex++;
 				}
 				// Only the first entry with the time is the player's.
 				break;
