@@ -308,8 +308,6 @@ public class ChallengeLevelProgression : LevelProgression {
 		//is win screen for a level
 		else if (theOutcome == Outcome.LEVEL_WON){
 			
-			TelvetroHighscores highscores = TelvetroHighscores.GetInstance();
-			
 			
 			GameObject go = panelManager.FindPanelObject(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN);
 			
@@ -345,8 +343,6 @@ public class ChallengeLevelProgression : LevelProgression {
 		//game won!
 		else if (theOutcome == Outcome.GAME_WON){
 		
-			TelvetroHighscores highscores = TelvetroHighscores.GetInstance();
-			
 			
 			GameObject go = panelManager.FindPanelObject(ResultsScreenPanelManager.Panel.CHALLENGE_LEVELWIN_SCREEN);
 			
@@ -443,8 +439,6 @@ public class ChallengeLevelProgression : LevelProgression {
 	}
 
 	void TryAgain() {
-		GameModerator mod = GameModerator.GetInstance();
-
 		AySingleton<LSApplication>.instance.RestartScene();
 	}
 

@@ -19,7 +19,6 @@ public class LeaderboardHUD : MonoBehaviour {
 		Color color = (Color) GameModerator.colorMap[AySingleton<GameMode>.instance.firstPlayer.color];
 		AyUtil.HalfColor(ref color);
 		Debug.Log(totalScoreTime);
-		LeaderboardScores lScores = new LeaderboardScores();
 		List<TimeList> organizedScores = TelvetroHighscores.GetInstance().OrganizeScores(totalScoreTime);
 		Debug.Log (organizedScores.Count + "COUNTB");
 		for(int i = 0; i < organizedScores.Count; i++){
