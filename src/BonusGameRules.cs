@@ -22,15 +22,11 @@ public class BonusGameRules : TelvetroGameMode.GameRules {
 
 	public void OnGameOver(bool playerWon, BikeScript winningBike, out bool doPowerupsCarryOver, out bool bonusRoundEarned) {
 		GameModerator mod = GameModerator.GetInstance();
-		GameMode mode = AySingleton<GameMode>.instance;
 
 		
 
 		//build the score
-		RoundScore rScore = null;
-
-		float matchTime = mod.timeOfMatch;
-		rScore = RoundScore.BuildBonusScore(matchTime);
+		RoundScore rScore = RoundScore.BuildBonusScore(mod.timeOfMatch);
 		rScore.bitsPickupsEarned = mod.firstPlayerInfo.bikeScript.numCoinsCollected;
 
 		int roundTotal = rScore.CalculateTotal ();

@@ -24,12 +24,10 @@ public class NormalGameRules : TelvetroGameMode.GameRules {
 
 		
 		//build the score
-		RoundScore rScore = null;
-
 		float matchTime = mod.timeOfMatch;
 		float killScore = mod.CalculateKillScoreForBike(mode.firstPlayer.color);
 		int livesLeft = mode.GetGameModeName() == GameMode.Name.CHALLENGE ? (mode as ChallengeGameMode).challengeProgression.NumOfLives() : 0;
-		rScore = RoundScore.BuildScore(matchTime, killScore, playerWon, livesLeft);
+		RoundScore rScore = RoundScore.BuildScore(matchTime, killScore, playerWon, livesLeft);
 		rScore.bitsPickupsEarned = mod.firstPlayerInfo.bikeScript.numCoinsCollected;
 
 		int roundTotal = rScore.CalculateTotal();

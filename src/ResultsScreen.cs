@@ -117,7 +117,7 @@ public class ResultsScreen : MonoBehaviour {
         // Fractional ticks carry over to later frames, so none are lost.
         if( currentTicks > 1 ) {
             int numTicks = Mathf.FloorToInt( currentTicks );
-            currentTicks -= (float)numTicks;
+            currentTicks -= numTicks;
             curAnimation.Update( ref numTicks );
             totalAnimation.Update( ref numTicks );
             if( curAnimation.IsDone() ) {

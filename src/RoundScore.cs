@@ -48,8 +48,7 @@ public class RoundScore
         float diffTime = totalTime - completionTime;
         // 300 points per whole second under 30; e.g. 12.4 s leaves 17.6, rounds to 18, gives 5400;
         // 30 s or longer gives 0.
-        int timeScore = diffTime > 0 ? (((int)Mathf.Round(diffTime)) * 300) : 0;
-        score.timeScore = timeScore;
+        score.timeScore = diffTime > 0 ? (((int)Mathf.Round(diffTime)) * 300) : 0;
 
         // Victory rules
         score.victoryScore = playerWon ? 2000 : 0;
@@ -74,8 +73,7 @@ public class RoundScore
 
         float totalTime = 30;
         float diffTime = totalTime - completionTime;
-        int timeScore = diffTime > 0 ? (((int)Mathf.Round(diffTime)) * 300) : 0;
-        score.timeScore = timeScore;
+        score.timeScore = diffTime > 0 ? (((int)Mathf.Round(diffTime)) * 300) : 0;
 
         // Victory rules
         score.victoryScore = 0;

@@ -49,9 +49,7 @@ public class SurvivalLevelProgression : LevelProgression
         int index = (int)level;
         AIPlayer.DifficultySetting difficulty = index < 3 ? AIPlayer.DifficultySetting.EASY
             : index < 6 ? AIPlayer.DifficultySetting.MEDIUM : AIPlayer.DifficultySetting.HARD;
-        Round result = new Round(roundNumber, difficulty, 0.47f + 0.05f * index);
-
-        return result;
+        return new Round(roundNumber, difficulty, 0.47f + 0.05f * index);
     }
 
     #endregion
@@ -88,8 +86,7 @@ public class SurvivalLevelProgression : LevelProgression
             enemyLifes--;
 
 			// keep up with total time
-            float time = GameModerator.GetInstance().timeOfMatch;
-            totalScoreTime += time;
+            totalScoreTime += GameModerator.GetInstance().timeOfMatch;
 
 			// won level
             if (numberOfWinsForLevel == 2) {
