@@ -31,7 +31,7 @@ public class LevelProgressHUD : IHUDComponent
 	
 	public int GetWidth()
 	{
-		return 200;
+		return (int)textWidth;
 	}
 	
 	public int GetHeight()
