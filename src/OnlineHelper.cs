@@ -4,9 +4,9 @@ using UnityEngine;
 public class OnlineHelper : AySingleton<OnlineHelper> {
 	
 	[System.NonSerialized]
-	public static new int listenPort = 7777;
+	public static int listenPort = 7777;
 	[System.NonSerialized]
-	public static new int maxPlayers = 4;
+	public static int maxPlayers = 4;
 	
 	public Hashtable PlayerInfo = new Hashtable();
 	
