@@ -35,15 +35,15 @@ public class OnlineLoader : Loader {
 			networkView.RPC("SetNetworkViewIDs", RPCMode.AllBuffered, Network.AllocateViewID(), Network.AllocateViewID());
 		}
 
-		int serverID = 0;
+		int connectionIndex = 0;
 		OnlineHelper onlineHelper = (OnlineHelper) GameObject.Find("Online Helper").GetComponent(typeof(OnlineHelper));
 
 		// One bike per remote connection, each announced to all peers by the spawn methods, then
 		// handed to that connection only so it builds its camera and controls.
-		while(Network.isServer && numOfConnections > serverID)
+		while(Network.isServer && numOfConnections > connectionIndex)
 		{
 			GameObject bike = null;
-			NetworkPlayerInfo info = onlineHelper.GetPlayerInfo(Network.connections[serverID]);
+			NetworkPlayerInfo info = onlineHelper.GetPlayerInfo(Network.connections[connectionIndex]);
 
 			if (info != null)
 			{
@@ -58,11 +58,11 @@ public class OnlineLoader : Loader {
 
 			// Sent to just this connection, so only the owning peer attaches a camera and local
 			// controls to the bike.
-			networkView.RPC("InitializeNetworkPlayer", Network.connections[serverID], bikeID);
+			networkView.RPC("InitializeNetworkPlayer", Network.connections[connectionIndex], bikeID);
 
 			bike.AddComponent(typeof(NetworkBikeMarker));
 
-			serverID++;
+			connectionIndex++;
 		}
 
 		// Set up the local peer's viewing display
