@@ -346,9 +346,9 @@ public class OnlineMenu : MonoBehaviour {
 		int leftBoundX = (int)(menuButton.xMax + halfButtonGap);
 		int upperBoundY = (int)(playButton.yMax + halfButtonGap);
 		int rightBoundX = Screen.width - leftBoundX;
-		// Despite its name this is the scroll view's height: space between the Connect and Host
+		// The scroll view's height: space between the Connect and Host
 		// buttons.
-		int lowerBoundY = (int)(hostButton.yMin - halfButtonGap - upperBoundY);
+		int viewHeight = (int)(hostButton.yMin - halfButtonGap - upperBoundY);
 
 		int contentLeftBoundX = 0;
 		int contentUpperBoundY = 0;
@@ -359,11 +359,11 @@ public class OnlineMenu : MonoBehaviour {
 		int contentRightBoundX = rightBoundX - scrollBarWidth;
 		
 		// Content is never shorter than the view, so with few games the list does not scroll.
-		if(contentLowerBoundY < lowerBoundY) {
-			contentLowerBoundY = lowerBoundY;
+		if(contentLowerBoundY < viewHeight) {
+			contentLowerBoundY = viewHeight;
 		}
 		
-		scrollPosition = GUI.BeginScrollView(new Rect(leftBoundX, upperBoundY, rightBoundX, lowerBoundY), scrollPosition, new Rect(contentLeftBoundX, contentUpperBoundY, contentRightBoundX, contentLowerBoundY), false, true);
+		scrollPosition = GUI.BeginScrollView(new Rect(leftBoundX, upperBoundY, rightBoundX, viewHeight), scrollPosition, new Rect(contentLeftBoundX, contentUpperBoundY, contentRightBoundX, contentLowerBoundY), false, true);
 		GUI.skin = extraSkin;
 		GUI.skin.button.normal.background = rightButton;
 		int gameCounter = 0;
