@@ -455,7 +455,7 @@ public class OnlineMenu : MonoBehaviour {
 	}
 	
 	void ApplySettingsToPlayerPrefs() {
- 		string color = BikeSkin.IndexToString((int)HashtableUtils.GetInt(bike1Prefs,"selectedColor")) ;
+ 		string color = BikeSkin.IndexToString(HashtableUtils.GetInt(bike1Prefs,"selectedColor")) ;
 		GameMode.instance.firstPlayer.color = color;
 		
 		// The 0-2 setting is stored as jump speed 1-3, as Update does.
