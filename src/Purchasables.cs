@@ -81,7 +81,7 @@ public class Purchasables {
     public bool SetStartingPowerupInventorySlot(int index, PowerupType newType)
     {
         //you must remove when selecting a new powerup, 1 in qty at a time.
-        PowerupType replaceC;
+        PowerupType changedType;
         // Only two moves are allowed: clearing a filled slot (one returned to inventory) or
         // filling an empty slot (one taken from inventory). Swapping directly or clearing an empty
         // slot returns false.
@@ -92,18 +92,18 @@ public class Purchasables {
         if(newType == PowerupType.None && current != PowerupType.None) {
             //if removing, add to main inventory
             IncrementPowerupInventory(current, 1);
-            replaceC = current;
+            changedType = current;
         } else if(current == PowerupType.None && newType != PowerupType.None) {
             //if adding, remove from main inventory
             if(!powerupInventory.ContainsKey(newType) || powerupInventory[newType] <= 0) return false;
             powerupInventory[newType]--;
-            replaceC = newType;
+            changedType = newType;
         } else
             return false;
         
         startingPowerups[index] = newType;
         //notify for save
-        OnPowerupInventoryChange(replaceC, powerupInventory[replaceC]);
+        OnPowerupInventoryChange(changedType, powerupInventory[changedType]);
         return true;
     }
 
