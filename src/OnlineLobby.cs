@@ -66,7 +66,7 @@ public class OnlineLobby : MonoBehaviour
 		arenaLabelRectangle = new Rect(leftX, localY, rectWidth, rectHeight);
 		speedLabelRectangle = new Rect(rightX, localY, rectWidth, rectHeight);
 		
-		playerListItems = new ListItem[4];
+		playerListItems = new ListItem[OnlineHelper.maxPlayers];
 		listBorderY = (int)(localY + rectHeight);
 		
 		// Only the host creates the four slots and takes the first free one for itself.
@@ -85,7 +85,7 @@ public class OnlineLobby : MonoBehaviour
 	{
 		// Sends each filled slot to the newly joined player only, since direct RPCs are not
 		// buffered.
-		for(int ii = 0; ii < 4; ++ii)
+		for(int ii = 0; ii < OnlineHelper.maxPlayers; ++ii)
 		{
 			OnlineLobbyPlayerListItem listItem = playerListItems[ii].script;
 			if (listItem.HasPlayer())
@@ -97,7 +97,7 @@ public class OnlineLobby : MonoBehaviour
 	
 	public void OnPlayerDisconnected(NetworkPlayer player)
 	{
-		for(int ii = 0; ii < 4; ++ii)
+		for(int ii = 0; ii < OnlineHelper.maxPlayers; ++ii)
 		{
 			OnlineLobbyPlayerListItem listItem = playerListItems[ii].script;
 			if (listItem.HasPlayer())
@@ -153,7 +153,7 @@ public class OnlineLobby : MonoBehaviour
 	{
 		// Takes the first empty slot. Every peer is told who is in it, but ownership goes only to
 		// the player in it; a host that owns the slot applies it straight away.
-		for(int ii = 0; ii < 4; ++ii)
+		for(int ii = 0; ii < OnlineHelper.maxPlayers; ++ii)
 		{
 			OnlineLobbyPlayerListItem listItem = playerListItems[ii].script;
 			if (!listItem.HasPlayer())
@@ -240,7 +240,7 @@ public class OnlineLobby : MonoBehaviour
 	private void CreateListOfPlayers()
 	{
 		// We use "all buffered" so late joiners can see them.
-		for(int ii = 0; ii < 4; ++ii)
+		for(int ii = 0; ii < OnlineHelper.maxPlayers; ++ii)
 		{
 			// The host assigns view IDs so that every peer binds the same ID to the same slot.
 			// Buffering lets late joiners build the list too.
