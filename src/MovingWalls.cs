@@ -153,7 +153,7 @@ public class MovingWalls : MonoBehaviour, MovingObstaclesDetector.MovingObstacle
 		float timeForBikeToIntercept = minDistance/bikeSpeed;
 		// The bike stays exposed from reaching the margin until it has covered the block width
 		// plus both margins. For example, block 18 at speed 10 adds 2.3 seconds.
-		float timeForBikeToStopIntercepting = timeForBikeToIntercept + (blockSize+addOnDist*2.0f)/bikeSpeed;;
+		float timeForBikeToStopIntercepting = timeForBikeToIntercept + (blockSize+addOnDist*2.0f)/bikeSpeed;
 		
 		// Timings assume a fall from local y 7.3 down to 5.9, with both speeds divided by 4 as
 		// segment speeds.

@@ -170,7 +170,7 @@ public class OnlineLoader : Loader {
 		// The view id is assigned right after building so local and remote copies share one id.
 		networkView.viewID = viewId;
 
-		Debug.Log("view-id: " + networkView.viewID);;
+		Debug.Log("view-id: " + networkView.viewID);
 
 		bike.layerName = layerName;
 		bike.playerName = playerName;
